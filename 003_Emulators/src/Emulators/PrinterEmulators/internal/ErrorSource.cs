@@ -1,0 +1,36 @@
+namespace Garderio.Emulators.PrinterEmulators
+{
+	internal enum ErrorSource : int
+	{
+		eERR_SRC_SYSTEM = 0,
+		eERR_SRC_MASTER,
+		eERR_SRC_PRINT,
+		eERR_SRC_TRANSFER,
+		eERR_SRC_CARD,
+		eERR_SRC_RIBBON,
+		eERR_SRC_FILM,
+		eERR_SRC_PRINT_HEAD,
+		eERR_SRC_JOB_DATA,
+		eERR_SRC_QSPI,
+		eERR_SRC_FPGA,
+		eERR_SRC_REV_XFER,
+		eERR_SRC_RAM,
+		eERR_SRC_EEPROM,
+		eERR_SRC_TFR_HEAD,
+		eERR_SRC_TFR_HEATER,
+		eERR_SRC_FLIPPER,
+		eERR_SRC_HOPPER,
+		eERR_SRC_ENCODER,
+		eERR_SRC_LAM_MODULE,
+		eERR_SRC_RFID,
+		eERR_SRC_TEST_JOB,
+		eERR_SRC_UTIL_MGR,
+		eERR_SRC_UTIL_EXE,
+		eERR_SRC_SERIAL_COMM,
+		eERR_SRC_SECURITY,
+		eERR_SRC_ECARD,
+		eERR_SRC_MAG,
+
+		eLAST_ERROR_SOURCE,						// Not a real error, just count (Should be last on list)
+	};
+}

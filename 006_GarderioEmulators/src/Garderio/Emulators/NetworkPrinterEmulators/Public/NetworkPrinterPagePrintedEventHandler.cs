@@ -1,0 +1,4 @@
+namespace Garderio.Emulators.NetworkPrinterEmulators
+{
+	public delegate void NetworkPrinterPagePrintedEventHandler(object sender, NetworkPrinterPagePrintedEventArgs e);	
+}

@@ -1,0 +1,5 @@
+namespace Garderio.Emulators.CommunicationsPipe
+{
+	public delegate void CommandBufferFromPrinterEventHandler(object sender,
+														      CommandBufferFromPrinterEventArgs commandBufferFromPrinterArgs);
+}

@@ -1,0 +1,10 @@
+using System.Drawing.Imaging;
+
+namespace Garderio.Emulators.PrintJobDataParsers
+{
+	public class ConvertYMCK : ConvertYMC
+	{
+		public ConvertYMCK() : base()
+		{ }
+	}
+}

@@ -1,0 +1,10 @@
+using System.Drawing.Imaging;
+
+namespace Garderio.Emulators.PrintJobDataParsers
+{
+	public class ConvertYMCKO : ConvertYMCK
+	{
+		public ConvertYMCKO() : base()
+		{ }
+	}
+}
