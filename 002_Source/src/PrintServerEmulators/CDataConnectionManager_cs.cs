@@ -367,7 +367,7 @@ namespace Garderio.Emulators.PrintServerEmulators
                         this.m_tcpListener);
                 }
                     
-                if (this.m_connectionCompleteSignal.WaitOne(5000, false))
+                if (this.m_connectionCompleteSignal.WaitOne(5000, false) && this.m_keepGoing)
                 {
                     // For the debugger this broke into another thread.
                     this.SpinDataConnection();

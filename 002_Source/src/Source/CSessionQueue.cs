@@ -87,6 +87,58 @@ namespace Garderio.Emulators.PrintServerEmulators
 			m_notSyncedClientQueue = null;
 			m_syncedClientQueue    = null;
 		}
+		/// <summary>
+		/// Runs the queued sessions one at a time: each one's data path feeds the pipe until it disconnects.
+		/// </summary>
+		private void MainPollingLoop()
+		{
+			while (m_keepGoing)
+			{
+				m_clientInQueueSignal.WaitOne();
+				while (m_keepGoing && m_syncedClientQueue.Count != 0)
+				{
+					m_activeSession = (IPrintServerSessionPrivate) m_syncedClientQueue.Dequeue();
+					m_printServer.ActiveSession = (IPrintServerSessionInternal) m_activeSession;
+					m_activeSession.QueuePosition = 0;
+					lock (m_syncedClientQueue.SyncRoot)
+					{
+						ushort position = 0;
+						foreach (IPrintServerSessionPrivate waitingSession in m_syncedClientQueue)
+						{
+							waitingSession.QueuePosition = ++position;
+						}
+					}
+
+					IDataConnectionInternal dataConnection = m_activeSession.DataConnection;
+					if (m_activeSession.CommandConnection != null)
+					{
+						m_activeSession.PrintServerSessionStatusChanged +=new PrintServerSessionStatusChangedEventHandler(m_activeSession.CommandConnection.PrintServerSessionStatusChangedEventHandler);
+					}
+					m_printServer.DataPacketFromPortMonitor +=new DataPacketFromPortMonitorEventHandler(m_activeSession.DataPacketReceivedEventHandler);
+					((IServerPipeDataPipeSide) m_printServer.CommunicationPipe).DataBufferToPrintServer +=new DataBufferToPrintServerEventHandler(dataConnection.DataPacketToPrintServerEventHandler);
+					dataConnection.Disconnected +=new DataPathDisconnectedEventHandler(this.DataPathDisconnectedEventHandler);
+					dataConnection.PacketRxd +=new DataBufferFromPrintServerEventHandler(m_printServer.CommunicationPipe.DataBufferFromPrintServerEventHandler);
+
+					m_activeSession.SessionStatus = PrintServerSessionStatusType.opening;
+					m_activeSession.SessionStatus = PrintServerSessionStatusType.printing;
+
+					// The job has been sent when the client closes the data path
+					while (m_keepGoing && !m_activeSession.DataPathDisconnectedSignal.WaitOne(1000, false))
+					{
+					}
+
+					dataConnection.PacketRxd -=new DataBufferFromPrintServerEventHandler(m_printServer.CommunicationPipe.DataBufferFromPrintServerEventHandler);
+					m_printServer.DataPacketFromPortMonitor -=new DataPacketFromPortMonitorEventHandler(m_activeSession.DataPacketReceivedEventHandler);
+					m_printServer.FirePrintServerJobComplete(new PrintServerJobCompleteEventArgs(m_activeSession.Buffers));
+
+					UpdateSessionToClosing();
+					UpdateSessionResult();
+					WaitForCommandDisconnect();
+					m_printServer.ActiveSession = null;
+					m_activeSession = null;
+				}
+			}
+		}
 		private void UpdateSessionToClosing()
 		{
 			if (m_activeSession.CommandConnection != null)

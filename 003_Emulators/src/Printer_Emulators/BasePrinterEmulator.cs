@@ -303,7 +303,7 @@ namespace Garderio.Emulators.PrinterEmulators
       void IPrinterEmulatorPrivate.CreateCurrentPage()
       {
          m_activeRxingPage = new CParallelPrinterPage();
-         m_activeRxingPage.SideNumber = CardSideType.Front;
+         m_activeRxingPage.SideNumber = CardSideType.FrontSide;
          PrinterEngineTrace.TraceInfo("CUtopiaPrinterEngine.CreateCurrentPage: New Page started");
       }
 
@@ -623,7 +623,7 @@ namespace Garderio.Emulators.PrinterEmulators
       private void LastRequestFromParserEventHandler(object sender, LastRequestFromParserEventArgs lastRequestFromParserArgs)
       {
          // check for null
-         if ((null != lastRequestFromParserArgs) && (PrinterResponseRequest.prrNONE != lastRequestFromParserArgs.LastRequestThisPacket))
+         if ((null != lastRequestFromParserArgs) && (PrinterResponseRequest.NoRequest != (PrinterResponseRequest)lastRequestFromParserArgs.LastRequestThisPacket))
           { 
             MainPollingEventEncapsulationType et = new MainPollingEventEncapsulationType(MainPollingEventsSeenType.RESPONSE_FROM_PARSER, lastRequestFromParserArgs.LastRequestThisPacket);
 
@@ -646,7 +646,7 @@ namespace Garderio.Emulators.PrinterEmulators
       {
          IPrinterEmulatorPrivate me = this;
             // core expectation
-         if (PrinterResponseRequest.prrNONE != lastRequestThisPacket)  
+         if (PrinterResponseRequest.NoRequest != lastRequestThisPacket)  
          {
             m_lastRequestThisPacket = lastRequestThisPacket;
             // process the outgoing 2DP buffer,  and send the response if any

@@ -775,12 +775,12 @@ namespace EmulatorApp
 
                                 if (currPrinterPage.RasterBitmap != null)
                                 {
-                                    if (currPrinterPage.SideNumber == CardSideType.FRONT)
+                                    if (currPrinterPage.SideNumber == CardSideType.FrontSide)
                                     {
                                         picFront.SizeMode = PictureBoxSizeMode.StretchImage;
                                         picFront.Image = currPrinterPage.RasterBitmap;
                                     }
-                                    else if (currPrinterPage.SideNumber == CardSideType.BACK)
+                                    else if (currPrinterPage.SideNumber == CardSideType.BackSide)
                                     {
                                         picBack.SizeMode = PictureBoxSizeMode.StretchImage;
                                         picBack.Image = currPrinterPage.RasterBitmap;

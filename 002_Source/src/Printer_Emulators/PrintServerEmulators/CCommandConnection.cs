@@ -676,6 +676,19 @@ namespace Garderio.Emulators.PrintServerEmulators
 				}
 			}
 		}
+
+		// Joins this connection to the print server's pipe while a printer command is on its way
+		private void HookCommandPipe()
+		{
+			CommandBufferFromPrintServer += new CommandBufferFromPrintServerEventHandler(m_printServer.CommunicationPipe.CommandBufferFromPrintServerEventHandler);
+			m_printServer.CommunicationPipe.CommandBufferToPrintServer += new CommandBufferToPrintServerEventHandler(CommandBufferToPrintServerEventHandler);
+		}
+
+		private void UnhookCommandPipe()
+		{
+			CommandBufferFromPrintServer -= new CommandBufferFromPrintServerEventHandler(m_printServer.CommunicationPipe.CommandBufferFromPrintServerEventHandler);
+			m_printServer.CommunicationPipe.CommandBufferToPrintServer -= new CommandBufferToPrintServerEventHandler(CommandBufferToPrintServerEventHandler);
+		}
 		#endregion
 	
 		// Handlers for events indicating a change in the print server job queue

@@ -1,9 +1,6 @@
 using System;
 using System.Threading;
 using System.Collections;
-using Garderio.Shared;
-using Garderio.Pipes;
-using Garderio.PrinterInstanceConfiguration;
 
 namespace Garderio.Emulators.PrintServerEmulators
 {
@@ -717,7 +714,7 @@ namespace Garderio.Emulators.PrintServerEmulators
 					m_tcpListener.BeginAcceptTcpClient(new AsyncCallback(RawPathConnectionCompleteCallback), m_tcpListener);
 				}
 
-				if( m_connectionCompleteSignal.WaitOne( 5000, false ) )
+				if( m_connectionCompleteSignal.WaitOne( 5000, false ) && m_keepGoing )
 				{
 					SpinRawConnection();
 				}
@@ -813,6 +810,7 @@ namespace Garderio.Emulators.PrintServerEmulators
 			theRawConnection.RawPathConnected += new CRawConnection.RawPathConnectedEventHandler(RawPathConnectedEventHandler);
 			theRawConnection.RawPathDisconnected += new CRawConnection.RawPathDisconnectedEventHandler(RawPathDisconnectedEventHandler);
 			theRawConnection.PrintServer.DataPacketFromPortMonitor += new DataPacketFromPortMonitorEventHandler(thePrintServerSession.DataPacketReceivedEventHandler);
+			((CRawConnection)theRawConnection).DataBufferFromPrintServer += new CRawConnection.DataBufferFromPrintServerEventHandler(m_printServer.CommunicationPipe.DataBufferFromPrintServerEventHandler);
 
 			//
 			// Make new thread for this connection
@@ -828,6 +826,20 @@ namespace Garderio.Emulators.PrintServerEmulators
 		#endregion
 
 		#region EventHandlers
+
+		//
+		// RawPathConnectedEventHandler
+		//
+		private void RawPathConnectedEventHandler(object sender, CRawConnection.ConnectedEventArgs e)
+		{
+			m_syncedConnectionList.Add( e.TheRawConnection );
+
+			MainPollingEventEncapsulationType theEventEncapsulation
+				= new MainPollingEventEncapsulationType(	MainPollingEventsSeenType.CONNECTION_SEEN,	e.TheRawConnection);
+
+			m_syncedEventQueue.Enqueue(theEventEncapsulation);
+			m_mainPollingSignal.Set();
+		}
 
 		//
 		// RawPathConnectedIncidentHandler

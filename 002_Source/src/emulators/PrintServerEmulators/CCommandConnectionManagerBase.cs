@@ -279,7 +279,7 @@ namespace Garderio.Emulators.PrintServerEmulators
                                         m_tcpListener.BeginAcceptTcpClient(new AsyncCallback(this.CommandPathConnectionCompleteCallback), this.m_tcpListener);        //BeginAccept
                                 }
 
-                                if (this.m_connectionCompleteSignal.WaitOne(5000, false))
+                                if (this.m_connectionCompleteSignal.WaitOne(5000, false) && this.m_keepGoing)
                                 {
                                         m_connectionsSeen++;
                                         PrintServerTrace.TraceInfo("CCommandConnectionManagerBase.LookForConnection: spinning new Command Connection: {0}", m_connectionsSeen);

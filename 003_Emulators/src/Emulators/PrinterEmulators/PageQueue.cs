@@ -183,7 +183,7 @@ namespace Garderio.Emulators.PrinterEmulators
 			m_keepGoing = true;
 
 			//Start off on card side 1
-			m_printerEngine.CardSide = Garderio.Emulators.PrintJobDataParsers.CardSideType.SIDE_1_ID;
+			m_printerEngine.CardSide = Garderio.Emulators.PrintJobDataParsers.CardSideType.FrontSide;
 	
 			//Go into our infinite polling loop.
 			MainPollingLoop();

@@ -1,5 +1,4 @@
 using System;
-using Communications;
 using Garderio;
 using Garderio.Emulators;
 using Garderio.Emulators.PrinterEmulators;

@@ -707,12 +707,6 @@ namespace Garderio.Emulators.PrintJobDataParsers
                         break;
                     case SPACKET_PARSE_STATES.SPACKET_PARSE_REST:
                         {
-                        }
-                        break;
-                }
-
-                if (m_dataSPacketState == SPACKET_PARSE_STATES.SPACKET_PARSE_REST)
-                {
                     m_dataToBeSpacketed[m_dataSPacketIndex] = dataByte;
                     m_dataSPacketIndex += 1;
 
@@ -733,6 +727,8 @@ namespace Garderio.Emulators.PrintJobDataParsers
 
                         m_dataSPacketState = SPACKET_PARSE_STATES.SPACKET_PARSE_START_1;
                     }
+                        }
+                        break;
                 }
             }
         }

@@ -68,6 +68,7 @@ namespace Garderio.Emulators.NetworkPrinterEmulators
 		{
 			m_printerInstanceConfig = printerInstanceInfo;
 			m_printerNumber = printerNumber;
+			m_model = model;
 			NetworkPrinterTrace.TraceInfo("GarderioNetworkPrinterEmulator: printerInstance.InstanceName={0}", printerInstanceInfo.InstanceName);
 			NetworkPrinterTrace.TraceInfo("GarderioNetworkPrinterEmulator: printerInstance.PrinterModel={0}", printerInstanceInfo.PrinterModel.ToString());
 			NetworkPrinterTrace.TraceInfo("GarderioNetworkPrinterEmulator: printerInstance.DriverName={0}", printerInstanceInfo.DriverName);
@@ -203,7 +204,7 @@ namespace Garderio.Emulators.NetworkPrinterEmulators
 
 		private void SelectProperEmulation()
 		{
-			switch (m_printerMutualConfig.Model)
+			switch (m_model)
 			{
 				case (EmulatorModelType.HDP5000):
 					NetworkPrinterTrace.TraceInfo("GarderioNetworkPrinterEmulator: Emulating a network HDP5000");

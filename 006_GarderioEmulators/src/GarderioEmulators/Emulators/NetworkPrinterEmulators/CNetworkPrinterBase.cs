@@ -242,6 +242,42 @@ namespace Garderio.Emulators.NetworkPrinterEmulators
             }
         }
 
+        // Wire the print server, the communication pipe and the printer engine together
+        public void HookPrinterToServer()
+        {
+            NetworkPrinterTrace.TraceInfo("NetworkPrinterBase.HookPrinterToServer: Creating the communication pipe");
+            m_communicationPipe = new CCommunicationPipe();
+            m_printServer.CommunicationPipe = m_communicationPipe;
+
+            // Commands and data from the pipe to the printer engine, and back
+            m_communicationPipe.CommandBufferToPrinter += new CommandBufferToPrinterEventHandler(m_printerEngine.CommandBufferToPrinterEventHandler);
+            m_printerEngine.CommandBufferFromPrinter += new CommandBufferFromPrinterEventHandler(m_communicationPipe.CommandBufferFromPrinterEventHandler);
+            m_communicationPipe.DataBufferToPrinter += new ParallelDataBufferToPrinterEventHandler(m_printerEngine.ParallelDataBufferToPrinterEventHandler);
+            m_printerEngine.ParallelDataBufferFromPrinter += new ParallelDataBufferFromPrinterEventHandler(m_communicationPipe.DataBufferFromPrinterEventHandler);
+
+            // Commands from the pipe to the print server
+            m_communicationPipe.CommandBufferToPrintServer += new CommandBufferToPrintServerEventHandler(m_printServer.CommandBufferToPrintServerEventHandler);
+
+            // Finished jobs and printed pages to this emulator
+            m_printServer.PrintServerJobComplete += new PrintServerJobCompleteEventHandler(PrintServerJobCompleteEventHandler);
+            m_printerEngine.ParallelPrinterPagePrinted += new ParallelPrinterPagePrintedEventHandler(PrinterPageCompleteEventHandler);
+        }
+
+        private void CreateThreads()
+        {
+            m_communicationPipeThread = new Thread(new ThreadStart(m_communicationPipe.ThreadStartHandler));
+            m_communicationPipeThread.Name = "CommunicationPipe_" + m_printerNumber.ToString();
+            m_communicationPipeThread.IsBackground = true;
+
+            m_printServerThread = new Thread(new ThreadStart(m_printServer.ThreadStartHandler));
+            m_printServerThread.Name = "PrintServer_" + m_printerNumber.ToString();
+            m_printServerThread.IsBackground = true;
+
+            m_printerEngineThread = new Thread(new ThreadStart(m_printerEngine.ThreadStartHandler));
+            m_printerEngineThread.Name = "PrinterEngine_" + m_printerNumber.ToString();
+            m_printerEngineThread.IsBackground = true;
+        }
+
         private void StartThreads()
         {
             ///////////////////////////////////////////////////////////////////////

@@ -7,6 +7,13 @@ namespace Garderio.Emulators.NetworkPrinterEmulators
     {
         public static void DetermineOurIp()
         {
+            // The address setting, where given, names the address to use
+            m_ipAddress = System.Environment.GetEnvironmentVariable(IP_ADDRESS_SETTING);
+            if (!string.IsNullOrEmpty(m_ipAddress))
+            {
+                return;
+            }
+
             /*-----------------------------------------------------------------------
             // Get the local machine name 
             // Assuming there are at least, and first is valid
@@ -23,6 +30,7 @@ namespace Garderio.Emulators.NetworkPrinterEmulators
             m_ipAddress = ipInfo.AddressList[0].ToString();
         }
 
+        public const string IP_ADDRESS_SETTING = "VIRTUAL_PRINTER_IP";	// Environment variable that gives the address
         private static string m_ipAddress;  // IP address of the local connection
         public const int RECEIVE_TIMEOUT_MS = 250;	// Milliseconds between retries
         public const int STOP_TIMEOUT = 5;	// Seconds before forced shutdown

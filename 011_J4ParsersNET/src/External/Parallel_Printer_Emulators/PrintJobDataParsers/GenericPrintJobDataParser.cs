@@ -127,7 +127,7 @@ namespace Garderio.Emulators.PrintJobDataParsers
 			m_activeRxingPage = new CParallelPrinterPage();
 			m_activeRxingPage.StartPageRxdSignal.Set();
 			m_activeRxingPage.TimeStartedRxing = DateTime.Now;
-			FirePrinterPageRxStarted(new PrinterPageRxStartedEventArgs(m_activeRxingPage));
+			FirePrinterPageRxStarted(new PrinterPageRxStartedEventArgs((IParallelPrinterPageInternal)m_activeRxingPage));
 		}
 		internal void EndCurrentPage()
 		{
@@ -136,18 +136,18 @@ namespace Garderio.Emulators.PrintJobDataParsers
 				m_currentCardSide = m_activeRxingPage.SideNumber;
 				m_activeRxingPage.TimeEndedRxing = DateTime.Now;
 				m_activeRxingPage.EndPageRxdSignal.Set();
-				FirePrinterPageRxFinished(new PrinterPageRxFinishedEventArgs(m_activeRxingPage));
+				FirePrinterPageRxFinished(new PrinterPageRxFinishedEventArgs((IParallelPrinterPageInternal)m_activeRxingPage));
 			} // if
 		}
 
 		internal void StartNewCard()
 		{
 			m_activeRxingCard = new CParallelPrinterCard();
-			FirePrinterCardRxStarted(new PrinterCardRxStartedEventArgs(m_activeRxingCard));
+			FirePrinterCardRxStarted(new PrinterCardRxStartedEventArgs((IParallelPrinterCardInternal)m_activeRxingCard));
 		}
 		internal void EndCurrentCard()
 		{
-			FirePrinterCardRxFinished(new PrinterCardRxFinishedEventArgs(m_activeRxingCard));
+			FirePrinterCardRxFinished(new PrinterCardRxFinishedEventArgs((IParallelPrinterCardInternal)m_activeRxingCard));
 		}
 
 		internal void StartNewDocument(string ribbonTypeString)
@@ -160,7 +160,7 @@ namespace Garderio.Emulators.PrintJobDataParsers
 		internal void EndCurrentDocument()
 		{
 			m_activeRxingDocument.TimeEndedRxing = DateTime.Now;
-			FirePrinterDocumentRxFinished(new PrinterDocumentRxFinishedEventArgs(m_activeRxingDocument));
+			FirePrinterDocumentRxFinished(new PrinterDocumentRxFinishedEventArgs((IParallelPrinterDocumentInternal)m_activeRxingDocument));
 		}
 
 		internal void PerformFlip()

@@ -1,13 +1,6 @@
 using System;
 using System.Drawing;
-using Garderio.CommunicationsPipe;
-using Garderio.HostFirmwareComms;
-using Garderio.DataParsers.GarderioPrinterDataParser;
-using Printer = Garderio.PrinterInstanceConfiguration;
 using System.Runtime.CompilerServices;
-using Garderio.DataParsers.SierraStreams;
-using Garderio.RGBMaxLib.CroppingTool;
-using GarderioCommon.GarderioImageFileClasses;
 
 namespace Garderio.Emulators.PrinterEmulators
 {

@@ -11,8 +11,8 @@ namespace Garderio.Emulators.PrinterEmulators
 
             switch (printerModel)
             {
-                case EmulatorModelType.EdikC3:
-                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.EdikC3, printerMutualConfig.RibbonTypeID);
+                case EmulatorModelType.HDP5000:
+                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.HDP5000, printerMutualConfig.RibbonTypeID);
                     switch (printerMutualConfig.RibbonTypeID)
                     {
                         case 0:
@@ -61,7 +61,7 @@ namespace Garderio.Emulators.PrinterEmulators
                             break;
                     }
 
-                    printerMutualConfig.FilmType = FilmConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.EdikC3, printerMutualConfig.FilmTypeID);
+                    printerMutualConfig.FilmType = FilmConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.HDP5000, printerMutualConfig.FilmTypeID);
                     switch (printerMutualConfig.FilmTypeID)
                     {
                         case 0:
@@ -75,7 +75,7 @@ namespace Garderio.Emulators.PrinterEmulators
                             break;
                     }
 
-                    printerMutualConfig.LaminationType = LaminationConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.EdikC3, printerMutualConfig.LaminationTypeID);
+                    printerMutualConfig.LaminationType = LaminationConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.HDP5000, printerMutualConfig.LaminationTypeID);
                     switch (printerMutualConfig.LaminationTypeID)
                     {
                         case 0:
@@ -104,8 +104,8 @@ namespace Garderio.Emulators.PrinterEmulators
                             break;
                     }
                     break;
-                case EmulatorModelType.Ninja25:
-                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.Ninja25, printerMutualConfig.RibbonTypeID);
+                case EmulatorModelType.DTC1000M:
+                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.DTC1000M, printerMutualConfig.RibbonTypeID);
                     switch (printerMutualConfig.RibbonTypeID)
                     {
                         case 4:
@@ -134,258 +134,8 @@ namespace Garderio.Emulators.PrinterEmulators
                             break;
                     }
                     break;
-                case EmulatorModelType.Thunder25:
-                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.Thunder25, printerMutualConfig.RibbonTypeID);
-                    switch (printerMutualConfig.RibbonTypeID)
-                    {
-                        case 4:
-                            printerMutualConfig.RibbonGenericPartNumber = "45113";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45113";
-                            break;
-                        case 2:
-                            printerMutualConfig.RibbonGenericPartNumber = "45104";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45104";
-                            break;
-                        case 1:
-                            printerMutualConfig.RibbonGenericPartNumber = "45101";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45101";
-                            break;
-                        case 0:
-                            printerMutualConfig.RibbonGenericPartNumber = "45102";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45102";
-                            break;
-                        case 3:
-                            printerMutualConfig.RibbonGenericPartNumber = "45111";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45111";
-                            break;
-                        case 5:
-                            printerMutualConfig.RibbonGenericPartNumber = "NONE";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "NONE";
-                            break;
-                        case 6:
-                            printerMutualConfig.RibbonGenericPartNumber = "45100";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45100";
-                            break;
-                        case 7:
-                            printerMutualConfig.RibbonGenericPartNumber = "45114";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
-                            break;
-                        case 8:
-                            printerMutualConfig.RibbonGenericPartNumber = "45110";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45110";
-                            break;
-                        case 9:
-                            printerMutualConfig.RibbonGenericPartNumber = "45114";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
-                            break;
-                        case 10:
-                            printerMutualConfig.RibbonGenericPartNumber = "45114";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
-                            break;
-                    }
-                    break;
-                case EmulatorModelType.Sonnet65:
-                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.Sonnet65, printerMutualConfig.RibbonTypeID);
-                    switch (printerMutualConfig.RibbonTypeID)
-                    {
-                        case 9:
-                            printerMutualConfig.RibbonGenericPartNumber = "45113";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45113";
-                            break;
-                        case 7:
-                            printerMutualConfig.RibbonGenericPartNumber = "45104";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45104";
-                            break;
-                        case 6:
-                            printerMutualConfig.RibbonGenericPartNumber = "45101";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45101";
-                            break;
-                        case 5:
-                            printerMutualConfig.RibbonGenericPartNumber = "45102";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45102";
-                            break;
-                        case 8:
-                            printerMutualConfig.RibbonGenericPartNumber = "45111";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45111";
-                            break;
-                        case 10:
-                            printerMutualConfig.RibbonGenericPartNumber = "NONE";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "NONE";
-                            break;
-                        case 0:
-                            printerMutualConfig.RibbonGenericPartNumber = "45100";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45100";
-                            break;
-                        case 1:
-                            printerMutualConfig.RibbonGenericPartNumber = "45114";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
-                            break;
-                        case 2:
-                            printerMutualConfig.RibbonGenericPartNumber = "45110";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45110";
-                            break;
-                        case 3:
-                            printerMutualConfig.RibbonGenericPartNumber = "45109";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45109";
-                            break;
-                        case 4:
-                            printerMutualConfig.RibbonGenericPartNumber = "45112";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45112";
-                            break;
-                        case 11:
-                            printerMutualConfig.RibbonGenericPartNumber = "45114";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
-                            break;
-                        case 12:
-                            printerMutualConfig.RibbonGenericPartNumber = "45114";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
-                            break;
-                    }
-                    break;
-                case EmulatorModelType.Vibe50:    
-                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.Vibe50, printerMutualConfig.RibbonTypeID);
-                    switch (printerMutualConfig.RibbonTypeID)
-                    {
-                        case 10:
-                            printerMutualConfig.RibbonGenericPartNumber = "45113";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45113";
-                            break;
-                        case 8:
-                            printerMutualConfig.RibbonGenericPartNumber = "45104";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45104";
-                            break;
-                        case 7:
-                            printerMutualConfig.RibbonGenericPartNumber = "45101";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45101";
-                            break;
-                        case 6:
-                            printerMutualConfig.RibbonGenericPartNumber = "45102";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45102";
-                            break;
-                        case 9:
-                            printerMutualConfig.RibbonGenericPartNumber = "45111";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45111";
-                            break;
-                        case 11:
-                            printerMutualConfig.RibbonGenericPartNumber = "NONE";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "NONE";
-                            break;
-                        case 0:
-                            printerMutualConfig.RibbonGenericPartNumber = "45100";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45100";
-                            break;
-                        case 1:
-                            printerMutualConfig.RibbonGenericPartNumber = "45114";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
-                            break;
-                        case 2:
-                            printerMutualConfig.RibbonGenericPartNumber = "45110";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45110";
-                            break;
-                        case 4:
-                            printerMutualConfig.RibbonGenericPartNumber = "45109";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45109";
-                            break;
-                        case 5:
-                            printerMutualConfig.RibbonGenericPartNumber = "45112";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45112";
-                            break;
-                        case 3:
-                            printerMutualConfig.RibbonGenericPartNumber = "84050";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "84050";
-                            break;
-                        case 12:
-                            printerMutualConfig.RibbonGenericPartNumber = "45114";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
-                            break;
-                        case 13:
-                            printerMutualConfig.RibbonGenericPartNumber = "45114";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
-                            break;
-                    }
-                    
-                    printerMutualConfig.LaminationType = LaminationConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.Vibe50, printerMutualConfig.LaminationTypeID);
-                    switch (printerMutualConfig.LaminationTypeID)
-                    {
-                        case 0:
-                            printerMutualConfig.LaminationGenericPartNumber = "82601";
-                            break;
-                        case 5:
-                            printerMutualConfig.LaminationGenericPartNumber = "82602";
-                            break;
-
-                    }
-                    break;
-                case EmulatorModelType.Caper50:
-                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.Caper50, printerMutualConfig.RibbonTypeID);
-                    switch (printerMutualConfig.RibbonTypeID)
-                    {
-                        case 4:
-                            printerMutualConfig.RibbonGenericPartNumber = "45113";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45113";
-                            break;
-                        case 2:
-                            printerMutualConfig.RibbonGenericPartNumber = "45104";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45104";
-                            break;
-                        case 1:
-                            printerMutualConfig.RibbonGenericPartNumber = "45101";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45101";
-                            break;
-                        case 0:
-                            printerMutualConfig.RibbonGenericPartNumber = "45102";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45102";
-                            break;
-                        case 3:
-                            printerMutualConfig.RibbonGenericPartNumber = "45111";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45111";
-                            break;
-                        case 5:
-                            printerMutualConfig.RibbonGenericPartNumber = "NONE";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "NONE";
-                            break;
-                    }
-                    break;
-                case EmulatorModelType.Zest50:
-                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.Zest50, printerMutualConfig.RibbonTypeID);
-                    switch (printerMutualConfig.RibbonTypeID)
-                    {
-                        case 4:
-                            printerMutualConfig.RibbonGenericPartNumber = "45113";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45113";
-                            break;
-                        case 2:
-                            printerMutualConfig.RibbonGenericPartNumber = "45104";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45104";
-                            break;
-                        case 1:
-                            printerMutualConfig.RibbonGenericPartNumber = "45101";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45101";
-                            break;
-                        case 0:
-                            printerMutualConfig.RibbonGenericPartNumber = "45102";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45102";
-                            break;
-                        case 3:
-                            printerMutualConfig.RibbonGenericPartNumber = "45111";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45111";
-                            break;
-                        case 5:
-                            printerMutualConfig.RibbonGenericPartNumber = "NONE";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "NONE";
-                            break;
-                        case 6:
-                            printerMutualConfig.RibbonGenericPartNumber = "45100";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45100";
-                            break;
-                        case 7:
-                            printerMutualConfig.RibbonGenericPartNumber = "45114";
-                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
-                            break;
-                    }
-                    break;
-                case EmulatorModelType.Rio50:
-                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.Rio50, printerMutualConfig.RibbonTypeID);
+                case EmulatorModelType.DTC1000:
+                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.DTC1000, printerMutualConfig.RibbonTypeID);
                     switch (printerMutualConfig.RibbonTypeID)
                     {
                         case 4:
@@ -434,8 +184,8 @@ namespace Garderio.Emulators.PrinterEmulators
                             break;
                     }
                     break;
-                case EmulatorModelType.Sonnet50:
-                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.Sonnet50, printerMutualConfig.RibbonTypeID);
+                case EmulatorModelType.DTC4000:
+                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.DTC4000, printerMutualConfig.RibbonTypeID);
                     switch (printerMutualConfig.RibbonTypeID)
                     {
                         case 9:
@@ -492,8 +242,8 @@ namespace Garderio.Emulators.PrinterEmulators
                             break;
                     }
                     break;
-                case EmulatorModelType.Sirocco65:
-                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.Sirocco65, printerMutualConfig.RibbonTypeID);
+                case EmulatorModelType.DTC4500:    
+                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.DTC4500, printerMutualConfig.RibbonTypeID);
                     switch (printerMutualConfig.RibbonTypeID)
                     {
                         case 10:
@@ -554,7 +304,7 @@ namespace Garderio.Emulators.PrinterEmulators
                             break;
                     }
                     
-                    printerMutualConfig.LaminationType = LaminationConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.Vibe50, printerMutualConfig.LaminationTypeID);
+                    printerMutualConfig.LaminationType = LaminationConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.DTC4500, printerMutualConfig.LaminationTypeID);
                     switch (printerMutualConfig.LaminationTypeID)
                     {
                         case 0:
@@ -566,8 +316,258 @@ namespace Garderio.Emulators.PrinterEmulators
 
                     }
                     break;
-                case EmulatorModelType.Imperia75Xe:
-                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.Imperia75Xe, printerMutualConfig.RibbonTypeID);
+                case EmulatorModelType.DTC1000Me:
+                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.DTC1000Me, printerMutualConfig.RibbonTypeID);
+                    switch (printerMutualConfig.RibbonTypeID)
+                    {
+                        case 4:
+                            printerMutualConfig.RibbonGenericPartNumber = "45113";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45113";
+                            break;
+                        case 2:
+                            printerMutualConfig.RibbonGenericPartNumber = "45104";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45104";
+                            break;
+                        case 1:
+                            printerMutualConfig.RibbonGenericPartNumber = "45101";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45101";
+                            break;
+                        case 0:
+                            printerMutualConfig.RibbonGenericPartNumber = "45102";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45102";
+                            break;
+                        case 3:
+                            printerMutualConfig.RibbonGenericPartNumber = "45111";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45111";
+                            break;
+                        case 5:
+                            printerMutualConfig.RibbonGenericPartNumber = "NONE";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "NONE";
+                            break;
+                    }
+                    break;
+                case EmulatorModelType.C50:
+                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.C50, printerMutualConfig.RibbonTypeID);
+                    switch (printerMutualConfig.RibbonTypeID)
+                    {
+                        case 4:
+                            printerMutualConfig.RibbonGenericPartNumber = "45113";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45113";
+                            break;
+                        case 2:
+                            printerMutualConfig.RibbonGenericPartNumber = "45104";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45104";
+                            break;
+                        case 1:
+                            printerMutualConfig.RibbonGenericPartNumber = "45101";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45101";
+                            break;
+                        case 0:
+                            printerMutualConfig.RibbonGenericPartNumber = "45102";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45102";
+                            break;
+                        case 3:
+                            printerMutualConfig.RibbonGenericPartNumber = "45111";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45111";
+                            break;
+                        case 5:
+                            printerMutualConfig.RibbonGenericPartNumber = "NONE";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "NONE";
+                            break;
+                        case 6:
+                            printerMutualConfig.RibbonGenericPartNumber = "45100";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45100";
+                            break;
+                        case 7:
+                            printerMutualConfig.RibbonGenericPartNumber = "45114";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
+                            break;
+                    }
+                    break;
+                case EmulatorModelType.DTC1250e:
+                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.DTC1250e, printerMutualConfig.RibbonTypeID);
+                    switch (printerMutualConfig.RibbonTypeID)
+                    {
+                        case 4:
+                            printerMutualConfig.RibbonGenericPartNumber = "45113";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45113";
+                            break;
+                        case 2:
+                            printerMutualConfig.RibbonGenericPartNumber = "45104";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45104";
+                            break;
+                        case 1:
+                            printerMutualConfig.RibbonGenericPartNumber = "45101";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45101";
+                            break;
+                        case 0:
+                            printerMutualConfig.RibbonGenericPartNumber = "45102";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45102";
+                            break;
+                        case 3:
+                            printerMutualConfig.RibbonGenericPartNumber = "45111";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45111";
+                            break;
+                        case 5:
+                            printerMutualConfig.RibbonGenericPartNumber = "NONE";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "NONE";
+                            break;
+                        case 6:
+                            printerMutualConfig.RibbonGenericPartNumber = "45100";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45100";
+                            break;
+                        case 7:
+                            printerMutualConfig.RibbonGenericPartNumber = "45114";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
+                            break;
+                        case 8:
+                            printerMutualConfig.RibbonGenericPartNumber = "45110";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45110";
+                            break;
+                        case 9:
+                            printerMutualConfig.RibbonGenericPartNumber = "45114";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
+                            break;
+                        case 10:
+                            printerMutualConfig.RibbonGenericPartNumber = "45114";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
+                            break;
+                    }
+                    break;
+                case EmulatorModelType.DTC4250e:
+                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.DTC4250e, printerMutualConfig.RibbonTypeID);
+                    switch (printerMutualConfig.RibbonTypeID)
+                    {
+                        case 9:
+                            printerMutualConfig.RibbonGenericPartNumber = "45113";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45113";
+                            break;
+                        case 7:
+                            printerMutualConfig.RibbonGenericPartNumber = "45104";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45104";
+                            break;
+                        case 6:
+                            printerMutualConfig.RibbonGenericPartNumber = "45101";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45101";
+                            break;
+                        case 5:
+                            printerMutualConfig.RibbonGenericPartNumber = "45102";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45102";
+                            break;
+                        case 8:
+                            printerMutualConfig.RibbonGenericPartNumber = "45111";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45111";
+                            break;
+                        case 10:
+                            printerMutualConfig.RibbonGenericPartNumber = "NONE";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "NONE";
+                            break;
+                        case 0:
+                            printerMutualConfig.RibbonGenericPartNumber = "45100";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45100";
+                            break;
+                        case 1:
+                            printerMutualConfig.RibbonGenericPartNumber = "45114";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
+                            break;
+                        case 2:
+                            printerMutualConfig.RibbonGenericPartNumber = "45110";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45110";
+                            break;
+                        case 3:
+                            printerMutualConfig.RibbonGenericPartNumber = "45109";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45109";
+                            break;
+                        case 4:
+                            printerMutualConfig.RibbonGenericPartNumber = "45112";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45112";
+                            break;
+                        case 11:
+                            printerMutualConfig.RibbonGenericPartNumber = "45114";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
+                            break;
+                        case 12:
+                            printerMutualConfig.RibbonGenericPartNumber = "45114";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
+                            break;
+                    }
+                    break;
+                case EmulatorModelType.DTC4500e:
+                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.DTC4500e, printerMutualConfig.RibbonTypeID);
+                    switch (printerMutualConfig.RibbonTypeID)
+                    {
+                        case 10:
+                            printerMutualConfig.RibbonGenericPartNumber = "45113";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45113";
+                            break;
+                        case 8:
+                            printerMutualConfig.RibbonGenericPartNumber = "45104";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45104";
+                            break;
+                        case 7:
+                            printerMutualConfig.RibbonGenericPartNumber = "45101";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45101";
+                            break;
+                        case 6:
+                            printerMutualConfig.RibbonGenericPartNumber = "45102";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45102";
+                            break;
+                        case 9:
+                            printerMutualConfig.RibbonGenericPartNumber = "45111";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45111";
+                            break;
+                        case 11:
+                            printerMutualConfig.RibbonGenericPartNumber = "NONE";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "NONE";
+                            break;
+                        case 0:
+                            printerMutualConfig.RibbonGenericPartNumber = "45100";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45100";
+                            break;
+                        case 1:
+                            printerMutualConfig.RibbonGenericPartNumber = "45114";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
+                            break;
+                        case 2:
+                            printerMutualConfig.RibbonGenericPartNumber = "45110";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45110";
+                            break;
+                        case 4:
+                            printerMutualConfig.RibbonGenericPartNumber = "45109";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45109";
+                            break;
+                        case 5:
+                            printerMutualConfig.RibbonGenericPartNumber = "45112";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45112";
+                            break;
+                        case 3:
+                            printerMutualConfig.RibbonGenericPartNumber = "84050";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "84050";
+                            break;
+                        case 12:
+                            printerMutualConfig.RibbonGenericPartNumber = "45114";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
+                            break;
+                        case 13:
+                            printerMutualConfig.RibbonGenericPartNumber = "45114";
+                            printerMutualConfig.RibbonSecureMarkPartNumber = "45114";
+                            break;
+                    }
+                    
+                    printerMutualConfig.LaminationType = LaminationConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.DTC4500, printerMutualConfig.LaminationTypeID);
+                    switch (printerMutualConfig.LaminationTypeID)
+                    {
+                        case 0:
+                            printerMutualConfig.LaminationGenericPartNumber = "82601";
+                            break;
+                        case 5:
+                            printerMutualConfig.LaminationGenericPartNumber = "82602";
+                            break;
+
+                    }
+                    break;
+                case EmulatorModelType.HDP8500:
+                    printerMutualConfig.RibbonType = RibbonConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.HDP8500, printerMutualConfig.RibbonTypeID);
                     switch (printerMutualConfig.RibbonTypeID)
                     {
                         case 0:
@@ -608,7 +608,7 @@ namespace Garderio.Emulators.PrinterEmulators
                             break;
                     }
 
-                    printerMutualConfig.FilmType = FilmConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.Imperia75Xe, printerMutualConfig.FilmTypeID);
+                    printerMutualConfig.FilmType = FilmConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.HDP8500, printerMutualConfig.FilmTypeID);
                     switch (printerMutualConfig.FilmTypeID)
                     {
                         case 0:
@@ -619,7 +619,7 @@ namespace Garderio.Emulators.PrinterEmulators
                             break;
                     }
 
-                    printerMutualConfig.LaminationType = LaminationConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.Imperia75Xe, printerMutualConfig.LaminationTypeID);
+                    printerMutualConfig.LaminationType = LaminationConvertor.ConvertDevmodeUintToDevmodeString(EmulatorModelType.HDP8500, printerMutualConfig.LaminationTypeID);
                     switch (printerMutualConfig.LaminationTypeID)
                     {
                         case 0:

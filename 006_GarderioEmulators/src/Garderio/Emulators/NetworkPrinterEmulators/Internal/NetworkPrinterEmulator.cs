@@ -190,7 +190,7 @@ namespace Garderio.Emulators.NetworkPrinterEmulators
 			NetworkPrinterTrace.TraceInfo("NetworkDTC4500: Creating DTC4500 Print Server Emulator Object");
 			((IGarderioNetworkPrinterEmulatorPrivate)this).PrintServer = new Garderio.Emulators.PrintServerEmulators.C102PrintServer(printerInstanceInfo, ipAddress);
 			NetworkPrinterTrace.TraceInfo("NetworkDTC4500: Creating Parallel FCP2020 Object");
-			((IGarderioNetworkPrinterEmulatorPrivate)this).PrinterEngine = new DTC4500PrinterEngine(printerInfoSource, printerNumber);
+			((IGarderioNetworkPrinterEmulatorPrivate)this).PrinterEngine = new DTC4500ePrinterEngine(printerInfoSource, printerNumber);
 
 			HookPrinterToServer();
 		}

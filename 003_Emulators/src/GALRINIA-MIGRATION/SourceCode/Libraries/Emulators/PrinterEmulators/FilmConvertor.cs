@@ -153,10 +153,10 @@ namespace Garderio.Emulators.PrinterEmulators
 			string[] devmodeFilmStrings;
 			switch( printerModel )
 			{
-				case EmulatorModelType.HID:
+				case EmulatorModelType.HDP5000:
 					devmodeFilmStrings = m_HDP5000_DEVMODE_FILM_STRINGS;
 					break;
-				case EmulatorModelType.HID8500:
+				case EmulatorModelType.HDP8500:
 					devmodeFilmStrings = m_HDP8500_DEVMODE_FILM_STRINGS;
 					break;
 				default:
@@ -193,10 +193,10 @@ namespace Garderio.Emulators.PrinterEmulators
 			string[] devmodeFilmStrings;
 			switch( printerModel )
 			{
-				case EmulatorModelType.HID:
+				case EmulatorModelType.HDP5000:
 					devmodeFilmStrings	= m_HDP5000_DEVMODE_FILM_STRINGS;
 					break;
-				case EmulatorModelType.HID8500:
+				case EmulatorModelType.HDP8500:
 					devmodeFilmStrings	= m_HDP8500_DEVMODE_FILM_STRINGS;
 					break;
 				default:
@@ -211,10 +211,10 @@ namespace Garderio.Emulators.PrinterEmulators
 			string[] devmodeFilmStrings;
 			switch( printerModel )
 			{
-				case EmulatorModelType.HID:
+				case EmulatorModelType.HDP5000:
 					devmodeFilmStrings	= m_HDP5000_DEVMODE_FILM_STRINGS;
 					break;
-				case EmulatorModelType.HID8500:
+				case EmulatorModelType.HDP8500:
 					devmodeFilmStrings	= m_HDP8500_DEVMODE_FILM_STRINGS;
 					break;
 				default:

@@ -1,9 +1,6 @@
 using System;
 using System.Drawing.Printing;
 
-using PrintJobDataParser.BasePrintJobDataParser;
-using PrintJobDataParser.Base_Structures;
-using Garderio.Utilities.EventTracing;
 
 namespace Garderio.Emulators.PrinterEmulators
 {

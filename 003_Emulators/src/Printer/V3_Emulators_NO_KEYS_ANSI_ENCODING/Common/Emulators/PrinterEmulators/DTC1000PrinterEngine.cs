@@ -2,9 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Printing;
 
-using PrintJobDataParser.BasePrintJobDataParser;
-using PrintJobDataParser.Base_Structures;
-using Garderio.Utilities.EventTracing;
 
 namespace Garderio.Emulators.PrinterEmulators
 {

@@ -3,9 +3,6 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.Drawing.Imaging;
 
-using PrintJobDataParser.BasePrintJobDataParser;
-using PrintJobDataParser.Base_Structures;
-using Garderio.Utilities.EventTracing;
 
 namespace Garderio.Emulators.PrinterEmulators
 {
