@@ -119,7 +119,7 @@ namespace VirtualPrinterApp.Tests
 					Printed printed = Watch(printer);
 					printer.Start();
 					byte[] back = { 0xFF, 0x00, 0x80, 0x00, 0x00, 0x00, 0x00, 0x10 };
-					byte[] job = PrinterClient.Packets(PrinterClient.Stream(Wrapper.GeometryOf(model), Ramp, back, true), 50);
+					byte[] job = PrinterClient.Packets(PrinterClient.Stream(Wrapper.GeometryOf(model), Ramp, back, true), 44);
 					client.Open(port);
 					client.SendJob(job);
 					PrinterClient.WaitFor(() => printed.Pages.Count == 2, model + " pages");
