@@ -40,16 +40,22 @@ namespace VirtualPrinterApp.Tests
 			return false;
 		}
 
-		/// <summary> Opens the data path and the command path, binds the session and starts LPQ and keep-alives. </summary>
-		public void Open(int port)
+		/// <summary> Opens the command path. </summary>
+		public void Connect(int port)
 		{
 			WaitFor(() => IsListening(port) && IsListening(port + 2), "listeners on " + port);
-			m_data = new TcpClient(Loopback, port);
-			byte[] hello = ReadExactly(m_data.GetStream(), 8);
-			ushort sessionId = (ushort)((hello[3] << 8) + hello[4]);
 			m_command = new TcpClient(Loopback, port + 2);
 			m_reader = new Thread(ReadFrames) { IsBackground = true };
 			m_reader.Start();
+		}
+
+		/// <summary> Opens the command path and the data path, binds the session and starts LPQ and keep-alives. </summary>
+		public void Open(int port)
+		{
+			Connect(port);
+			m_data = new TcpClient(Loopback, port);
+			byte[] hello = ReadExactly(m_data.GetStream(), 8);
+			ushort sessionId = (ushort)((hello[3] << 8) + hello[4]);
 			uint error = 9;
 			for (int tries = 0; error == 9 && tries < 50; tries++)
 			{
@@ -253,6 +259,26 @@ namespace VirtualPrinterApp.Tests
 		}
 
 		public static byte[] Job(Geometry g, byte[] front, byte[] back) { return Packets(Stream(g, front, back, true), 4095); }
+
+		/// <summary> A printer command as USB_VENDOR_SET carries it: 3 bytes, then a command-channel SPacket
+		/// holding a UtopiaMessage (utility command request) with the utility command. </summary>
+		public static byte[] UtilityCommand(uint commandClass, uint instruction, uint parameter1, uint parameter2)
+		{
+			byte[] command = new byte[3 + 6 + 8 + 20 + 2];
+			PutLE(command, 3, 0x6746, 2); PutLE(command, 7, 28, 2);
+			PutLE(command, 9, 1, 4);
+			PutLE(command, 17, commandClass, 4); PutLE(command, 21, instruction, 4);
+			PutLE(command, 25, parameter1, 4); PutLE(command, 29, parameter2, 4);
+			return command;
+		}
+
+		/// <summary> The text data of a printer reply (SPacket, UtopiaMessage, UtilityCommandResponse). </summary>
+		public static string ReplyData(byte[] reply)
+		{
+			Assert.Equal(2, reply[6]);
+			Assert.StartsWith("USR_CMD_SUCCESSFUL", System.Text.Encoding.ASCII.GetString(reply, 30, 24));
+			return System.Text.Encoding.ASCII.GetString(reply, 54, reply[22] + (reply[23] << 8));
+		}
 
 		private static void PutLE(byte[] b, int at, uint v, int count) { for (int i = 0; i < count; i++) b[at + i] = (byte)(v >> (8 * i)); }
 

@@ -1369,11 +1369,73 @@ namespace Garderio.Emulators.PrinterEmulators
 				wasCancelCommand = true;
 		}	// end ParseIncomingCommandBuffer()...
 
+		/// <summary>
+		/// This function builds the reply to the current utility command: a UtilityCommandResponse inside a
+		/// UtopiaMessage inside an SPacket on the command channel. NoResponse gets no reply.
+		/// </summary>
 		System.Collections.ArrayList IPrinterEmulatorPrivate.GetOutgoingCommandResponse()
 		{
-			PrinterEngineTrace.TraceInfo("UtopiaPrinterEngine.GetOutgoingCommandResponse: (THIS MUST BE OVERRIDDEN FOR EACH UTOPIA PRINTER TYPE)");
-			return null;
+			if (m_commandMessage == null || m_commandMessage.MessageType != CUtopiaPrinterEngine.UtopiaMessageTypes.UtilityCommandRequest
+				|| m_currentUtilityCommandMessage == null || m_lastRequestThisPacket == PrinterResponseRequest.NoResponse)
+			{
+				PrinterEngineTrace.TraceInfo("UtopiaPrinterEngine.GetOutgoingCommandResponse: No response");
+				return null;
+			}
+
+			byte[] responseData = StringManipulation.StringToByteArray(CommandResponseText(m_lastRequestThisPacket));
+			m_currentUtilityCommandResponse = new CUtopiaPrinterEngine.UtilityCommandResponse(responseData, m_currentUtilityCommandMessage, (uint)responseData.Length);
+
+			CUtopiaPrinterEngine.UtopiaMessage responseMessage = new CUtopiaPrinterEngine.UtopiaMessage(m_commandMessage.ToByteArray());
+			responseMessage.MessageType = CUtopiaPrinterEngine.UtopiaMessageTypes.UtilityCommandResponse;
+			responseMessage.Data = m_currentUtilityCommandResponse.ToByteArray();
+
+			CUtopiaPrinterEngine.SPacket responsePacket = new CUtopiaPrinterEngine.SPacket(m_sPacketCommandChannel.ToByteArray());
+			responsePacket.Payload = responseMessage.ToByteArray();
+
+			System.Collections.ArrayList responses = new System.Collections.ArrayList();
+			responses.Add(responsePacket.ToByteArray());
+			return responses;
 		}	// end GetOutgoingCommandResponse()...
+
+		/// <summary>
+		/// CommandResponseText returns, as text, what the request asks for; nothing where no value is held.
+		/// </summary>
+		private string CommandResponseText(PrinterResponseRequest request)
+		{
+			IPrinterEmulatorPrivate me = this;
+			Garderio.Emulators.PrinterInstanceConfiguration.PrinterMutualConfig printer = m_printerInfoSource.CurrentPrinterStatus;
+
+			switch (request)
+			{
+			case PrinterResponseRequest.DATA_RIBBON:
+				return ResponseFields(printer.RibbonType, printer.RibbonGenericPartNumber, printer.RibbonSecureMarkPartNumber, printer.RibbonRemainingPercent);
+			case PrinterResponseRequest.DATA_FILM:
+				return ResponseFields(printer.FilmType, printer.FilmGenericPartNumber, printer.FilmRemainingPercent);
+			case PrinterResponseRequest.DATA_LAMINATE_0:
+			case PrinterResponseRequest.DATA_LAMINATE_1:
+				return ResponseFields(printer.LaminationType, printer.LaminationGenericPartNumber, printer.LaminationRemainingPercent);
+			case PrinterResponseRequest.DATA_VERSION_INFO:
+				return ResponseFields(printer.FirmwareVersion);
+			case PrinterResponseRequest.MODEL_REVISION_INFO:
+				return ResponseFields(printer.Model);
+			case PrinterResponseRequest.GetInstalledOptions:
+				return EncoderBayStatus(1) + EncoderBayStatus(2);
+			case PrinterResponseRequest.DATA_CARD_COUNT:
+				return ResponseFields(me.CardCount);
+			case PrinterResponseRequest.ErrorStatus:
+				return ResponseFields((int)me.ErrorStatus);
+			default:
+				return "";
+			}
+		}	// end CommandResponseText()...
+
+		// The fields separated by ';', or nothing when the first one holds no value
+		private static string ResponseFields(params object[] values)
+		{
+			if (values[0] == null || values[0].ToString().Length == 0)
+				return "";
+			return string.Join(";", values);
+		}
 
 		#region EEPROM MiscItem helper functions...
 		internal void EnableExceptionFeed(bool bSet)
