@@ -212,7 +212,7 @@ namespace SurID_USB_interface{
             long bytesToWrite = imageStream.Length;
  	        try{
   	    	    int nRead = 0x8000;
-                int nTotalWrites = (int) (imageStream.Length + 0x8000)/0x8000;
+                int nTotalWrites = (int) (imageStream.Length + 0x7FFF)/0x8000;
 
   		        command_info[4] = 0x8000;
 
