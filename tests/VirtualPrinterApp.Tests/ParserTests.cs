@@ -99,6 +99,13 @@ namespace VirtualPrinterApp.Tests
 			Bitmap noInk = ConvertYMCKIF.CreateBitmap(3, 2, null, null, cyan, null, null, null);
 			Assert.Equal(Color.FromArgb(0, 255, 255), noInk.GetPixel(2, 0));
 			Assert.Equal(Color.FromArgb(255, 255, 255), noInk.GetPixel(0, 0));
+
+			CParallelPrinterPage rewritten = new CParallelPrinterPage();
+			rewritten.PanelLineCount = 2;
+			rewritten.RewritableRaster = black;
+			Bitmap cleared = ConvertYMCK.CreateBmp(3, rewritten);
+			Assert.Equal(Color.FromArgb(0, 0, 0), cleared.GetPixel(0, 1));
+			Assert.Equal(Color.FromArgb(255, 255, 255), cleared.GetPixel(0, 0));
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using Garderio;
 using Garderio.Emulators;
 using Garderio.Emulators.PrinterEmulators;
 
