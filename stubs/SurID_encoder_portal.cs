@@ -28,7 +28,8 @@ namespace SurID_encoder_portal
 		private const int NO_ERROR = 0, NOT_READY_FOR_COMMAND = 14, UNKNOWN_COMMAND = 0x20, BAD_PARAMETER = 0x26;
 
 		private bool m_cardLoaded = true;
-		private int m_xPosition = 1000, m_loadPosition = 1000, m_headPosition;
+		private const int LOAD_POSITION = 1000;	// where the shuttle takes the card in
+		private int m_xPosition = LOAD_POSITION, m_headPosition;
 		private bool m_headOnScale;
 		private int m_toLoadStopAt, m_fromLoadStopAt, m_numberOfSweeps, m_sweepsLeft, m_sweepDirection;
 		private bool m_focusLoopClosed;
@@ -129,7 +130,7 @@ namespace SurID_encoder_portal
 					break;
 				case GET_XY_POSITION:
 					Sweep();
-					Words(buffer, m_xPosition, m_loadPosition, m_headPosition, 0);
+					Words(buffer, m_xPosition, LOAD_POSITION, m_headPosition, 0);
 					buffer[6] = (byte)(m_sweepsLeft > 0 ? 1 : 0);
 					buffer[7] = (byte)(m_headOnScale ? 1 : 0);
 					break;
