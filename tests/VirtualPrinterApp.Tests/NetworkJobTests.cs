@@ -89,6 +89,29 @@ namespace VirtualPrinterApp.Tests
 		}
 
 		[Fact]
+		public void ClientClosingEarlyLeavesTheEmulatorServingTheNextJob()
+		{
+			int port = PrinterClient.NextPort();
+			using (GarderioNetworkPrinterWrapper printer = Wrapper.Create(EmulatorModelType.DTC4500, port))
+			using (PrinterClient early = new PrinterClient())
+			using (PrinterClient next = new PrinterClient())
+			{
+				Printed printed = Watch(printer);
+				printer.Start();
+				byte[] job = PrinterClient.Job(PrinterClient.Utopia, Ramp, null);
+				early.Open(port);
+				early.SendJob(job, true);
+				PrinterClient.WaitFor(() => printed.Jobs.Count == 1 && printed.Pages.Count == 1, "early job and page");
+				next.Open(port);
+				next.SendJob(job);
+				PrinterClient.WaitFor(() => printed.Jobs.Count == 2 && printed.Pages.Count == 2, "next job and page");
+				Assert.Equal(job, printed.Jobs[1]);
+				AssertRamp(printed.Pages[1], CardSideType.FrontSide);
+				printer.Stop();
+			}
+		}
+
+		[Fact]
 		public void RawJobIsReceivedAndPrinted()
 		{
 			int port = PrinterClient.NextPort();

@@ -67,13 +67,14 @@ namespace VirtualPrinterApp.Tests
 			Request(2, 16, new byte[] { 0, 1, 0, 30 });
 		}
 
-		/// <summary> Sends the job when the session prints, closes the data path and waits for the job to be sent. </summary>
-		public void SendJob(byte[] job)
+		/// <summary> Sends the job when the session prints, closes the data path and waits for the job to be sent
+		/// (or, closing early, closes the command path at once). </summary>
+		public void SendJob(byte[] job, bool closeEarly = false)
 		{
 			WaitFor(() => Statuses.Contains(4), "status printing");
 			m_data.GetStream().Write(job, 0, job.Length);
 			m_data.Close();
-			WaitFor(() => Statuses.Contains(7), "status job sent");
+			if (!closeEarly) WaitFor(() => Statuses.Contains(7), "status job sent");
 			m_command.Close();
 		}
 

@@ -364,6 +364,7 @@ namespace Garderio.Emulators.PrintServerEmulators
 		public void CommandPathDisconnectedEventHandler(object sender, CommandPathDisconnectedEventArgs evCommandPathDisconnected)
 		{
 			evCommandPathDisconnected.TheCommandConnection.Disconnected -= new CommandPathDisconnectedEventHandler(CommandPathDisconnectedEventHandler);
+			m_commandConnection = null;
 			if( m_commandPathDisconnectedSignal != null )
 			{
 				m_commandPathDisconnectedSignal.Set();
