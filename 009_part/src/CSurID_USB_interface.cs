@@ -217,7 +217,7 @@ namespace SurID_USB_interface{
   		        command_info[4] = 0x8000;
 
   		        ushort i=0;
-  		        while(i < nTotalWrites){
+  		        while(i < nTotalWrites && temp == 0){
 	    		    if(bytesToWrite <= 0x8000){
 					        nRead = (int) bytesToWrite;
 					        command_info[3] = 1;

@@ -61,10 +61,15 @@ namespace VirtualPrinterApp.Tests
 			printer.HasProxEncoder = true;
 
 			Assert.Equal("2.3.4.5", PrinterClient.ReplyData(Replies(EmulatorModelType.C50, printer, PrinterClient.UtilityCommand(Eeprom, 0x04, 0x03, 0))[0]));
+			Assert.Single(Replies(EmulatorModelType.C50, printer, PrinterClient.UtilityCommand(Eeprom, 0x04, 0x04, 0)));
 			Assert.Equal("Bay1:2,1;Bay2:1,1;", PrinterClient.ReplyData(Replies(EmulatorModelType.C50, printer, PrinterClient.UtilityCommand(SetupMenus, 0x00, 0, 0))[0]));
 			Assert.Equal("", PrinterClient.ReplyData(Replies(EmulatorModelType.DTC4000, printer, PrinterClient.UtilityCommand(Rfid, 0, 0, 1))[0]));
 			Assert.Equal("", PrinterClient.ReplyData(Replies(EmulatorModelType.DTC4000, printer, PrinterClient.UtilityCommand(SetupMenus, 0x02, 0, 0))[0]));
 			Assert.Empty(Replies(EmulatorModelType.DTC4000, printer, PrinterClient.UtilityCommand(RibbonHandler, 0x7F, 0, 0)));
+
+			printer.LaminationTypeID = 6;
+			Replies(EmulatorModelType.DTC4500, printer, PrinterClient.UtilityCommand(SetupMenus, 0x02, 0, 0));
+			Assert.Equal("NONE", printer.LaminationType);
 		}
 	}
 }

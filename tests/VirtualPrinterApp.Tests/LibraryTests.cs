@@ -118,7 +118,8 @@ namespace VirtualPrinterApp.Tests
 			drive.write_values_to_flash_sector(3, 200, ref values);
 			string program = Path.GetTempFileName();
 			File.WriteAllBytes(program, new byte[5000]);
-			drive.FPGA_program_data_to_flash(program);
+			using (File.OpenRead(program))
+				drive.FPGA_program_data_to_flash(program);
 			File.Delete(program);
 
 			drive.Eject();
@@ -173,6 +174,11 @@ namespace VirtualPrinterApp.Tests
 				Assert.Equal(new[] { "TrackCount=250", "HighResolution=True", "Direction=2", "Direction=1" }, changes.ToArray());
 				Assert.Equal("True", rows.Rows[1].Cells[1].Value);
 
+				// a user who may see but not edit a row
+				grid.Show("Guest");
+				DoubleClick(rows, 1);
+				Assert.Equal(4, changes.Count);
+
 				Assert.Equal(0, grid.SaveProperties(saved, true, ref error));
 			}
 			HidPropertyGrid reloaded = new HidPropertyGrid(Path.Combine(folder, "definitions.csv"));
@@ -182,6 +188,10 @@ namespace VirtualPrinterApp.Tests
 			Assert.Equal(250, reloaded.GetPropertyValueInt("TrackCount"));
 			Assert.Equal("True", reloaded.GetPropertyValue("HighResolution"));
 			Assert.Equal(1.6, reloaded.GetPropertyValueDouble("PitchMicrons"));
+
+			HidPropertyGrid noFile = new HidPropertyGrid(Path.Combine(folder, "definitions.csv"));
+			noFile.SetPropertyValue("TrackCount", "300");
+			Assert.Equal(300, noFile.GetPropertyValueInt("TrackCount"));
 		}
 
 		private static void DoubleClick(DataGridView rows, int row)

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Net.Sockets;
+using System.Threading;
 using System.Windows.Forms;
 using EmulatorApp;
 using Garderio.Emulators.NetworkPrinterEmulators;
@@ -79,12 +81,29 @@ namespace VirtualPrinterApp.Tests
 				printer.Start();
 				byte[] job = PrinterClient.Job(PrinterClient.Armstrong, Ramp, null);
 				client.Open(port);
+
+				// clients connecting at once each get a session of their own
+				List<TcpClient> others = new List<TcpClient>();
+				for (int i = 0; i < 6; i++) others.Add(new TcpClient(PrinterClient.Loopback, port) { ReceiveTimeout = 10000 });
+				HashSet<int> sessions = new HashSet<int>();
+				foreach (TcpClient other in others)
+				{
+					byte[] hello = PrinterClient.ReadExactly(other.GetStream(), 5);
+					sessions.Add((hello[3] << 8) + hello[4]);
+					other.Close();
+				}
+				Assert.Equal(6, sessions.Count);
+
 				client.SendJob(job);
 				PrinterClient.WaitFor(() => printed.Jobs.Count == 1, "job");
 				Assert.Equal(job, printed.Jobs[0]);
 				List<int> statuses = client.Statuses;
 				Assert.True(statuses.IndexOf(4) < statuses.IndexOf(6) && statuses.IndexOf(6) < statuses.IndexOf(7), string.Join(",", statuses));
+
+				// the other clients never started keep-alives, and stopping does not wait for them
+				DateTime stopping = DateTime.Now;
 				printer.Stop();
+				Assert.True(DateTime.Now - stopping < TimeSpan.FromSeconds(10), "stopped in time");
 			}
 		}
 
@@ -108,6 +127,24 @@ namespace VirtualPrinterApp.Tests
 				Assert.Equal(job, printed.Jobs[1]);
 				AssertRamp(printed.Pages[1], CardSideType.FrontSide);
 				printer.Stop();
+			}
+		}
+
+		[Fact]
+		public void StoppingWhileACardPrintsLeavesTheProgramRunning()
+		{
+			int port = PrinterClient.NextPort();
+			using (PrinterClient client = new PrinterClient())
+			{
+				GarderioNetworkPrinterWrapper printer = Wrapper.Create(EmulatorModelType.DTC4500, port);
+				((IGarderioNetworkPrinterEmulatorPublic)printer).PrinterEngine.PanelPrintTime = 2;
+				printer.Start();
+				client.Open(port);
+				client.SendJob(PrinterClient.Job(PrinterClient.Utopia, Ramp, null));
+				printer.Stop();
+				printer.Dispose();
+				// the page's simulated print time runs out with nothing left to report to
+				Thread.Sleep(3000);
 			}
 		}
 

@@ -51,6 +51,7 @@ namespace VirtualPrinterApp.Tests
 			PrinterClient.Geometry geometry = family == "Neo" ? PrinterClient.Utopia : PrinterClient.Armstrong;
 			byte[] back = { 1, 2, 3, 4, 5, 6, 7, 8 };
 			byte[] job = PrinterClient.Packets(PrinterClient.Stream(geometry, Ramp, back, true), 44);
+			job[5] |= 0x10; // a flag bit in the first packet's size field
 
 			List<IParallelPrinterPagePublic> pages = Parse(ParserNamed(family), job, 13);
 

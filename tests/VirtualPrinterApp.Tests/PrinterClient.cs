@@ -148,7 +148,7 @@ namespace VirtualPrinterApp.Tests
 			}
 		}
 
-		private static byte[] ReadExactly(Stream stream, int count)
+		internal static byte[] ReadExactly(Stream stream, int count)
 		{
 			byte[] buffer = new byte[count];
 			for (int read = 0; read < count; )

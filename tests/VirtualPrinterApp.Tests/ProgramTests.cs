@@ -1,7 +1,9 @@
 using System;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using EmulatorApp;
+using Garderio.Emulators.CommunicationsPipe;
 using Garderio.Emulators.NetworkPrinterEmulators;
 using Garderio.Emulators.PrinterEmulators;
 using Garderio.Emulators.PrinterInstanceConfiguration;
@@ -123,6 +125,24 @@ namespace VirtualPrinterApp.Tests
 					printer.Stop();
 					Assert.False(PrinterClient.IsListening(port));
 				}
+			}
+		}
+
+		[Fact]
+		public void StoppedPartsNeitherThrowNorHang()
+		{
+			new CCommunicationPipe().Stop();
+
+			int port = PrinterClient.NextPort();
+			using (GarderioNetworkPrinterWrapper printer = Wrapper.Create(EmulatorModelType.DTC4000, port))
+			{
+				BasePrinterEmulator engine = (BasePrinterEmulator)((IGarderioNetworkPrinterEmulatorPublic)printer).PrinterEngine;
+				printer.Start();
+				PrinterClient.WaitFor(() => PrinterClient.IsListening(port + 2), "command port");
+				Task pageQueueStop = Task.Run(() => ((IPrinterEmulatorPrivate)engine).PagePrintingQueue.ThreadStop());
+				Assert.True(pageQueueStop.Wait(5000), "idle page queue stopped");
+				printer.Stop();
+				engine.FirePrinterErrorStatusChanged(new BasePrinterEmulator.PrinterErrorStatusChangedEventArgs(GenericPrinterErrorStatusEnum.eSTATUS_READY));
 			}
 		}
 	}

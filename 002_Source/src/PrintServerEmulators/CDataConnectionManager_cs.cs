@@ -135,9 +135,9 @@ namespace Garderio.Emulators.PrintServerEmulators
         private Thread m_thread;
         
         /// <summary>
-        /// The most recently accepted client connection.
+        /// The accepted client connections waiting for their Data Connection.
         /// </summary>
-        private TcpClient m_tcpClient;
+        private Queue m_acceptedClients = Queue.Synchronized(new Queue());
         
         /// <summary>
         /// The listener for Data Connection related sockets connections.
@@ -336,7 +336,7 @@ namespace Garderio.Emulators.PrintServerEmulators
             if ((this.m_keepGoing) && (ar != null) && (ar.IsCompleted))
             {
                 // Create the TcpClient
-                this.m_tcpClient = this.m_tcpListener.EndAcceptTcpClient(ar);
+                this.m_acceptedClients.Enqueue(this.m_tcpListener.EndAcceptTcpClient(ar));
                 // Start the Listen for the next connection.
                 this.m_tcpListener.BeginAcceptTcpClient(
                     new AsyncCallback(this.DataPathConnectionCompleteCallback),
@@ -370,7 +370,8 @@ namespace Garderio.Emulators.PrintServerEmulators
                 if (this.m_connectionCompleteSignal.WaitOne(5000, false) && this.m_keepGoing)
                 {
                     // For the debugger this broke into another thread.
-                    this.SpinDataConnection();
+                    while (this.m_acceptedClients.Count != 0)
+                        this.SpinDataConnection();
                 }
             }
         }
@@ -431,7 +432,7 @@ namespace Garderio.Emulators.PrintServerEmulators
             {                
                 this.m_sessionId++;
 
-                IDataConnectionPrivate dataConnection = new CDataConnection(this.m_tcpClient, this.m_sessionId);
+                IDataConnectionPrivate dataConnection = new CDataConnection((TcpClient)this.m_acceptedClients.Dequeue(), this.m_sessionId);
                 IPrintServerSessionPrivate printServer = new CPrintServerSession(dataConnection, (ushort)(this.m_sessionId));
 
                 dataConnection.Session = printServer;

@@ -825,6 +825,7 @@ namespace Garderio.Emulators.PrinterEmulators
 					switch (utilityCommandMessage.Parameter1)
 					{
 					case 0x00:
+					case (uint)CUtopiaPrinterEngine.EEPROMFactoryParameter1.GET_SERIAL_NUMBER:
 						PrinterEngineTrace.TraceInfo("UtopiaPrinterEngine.EepromUtilityCommand: Get serial number");
 						responseRequest = PrinterResponseRequest.DATA_SERIAL_NUMBER;
 						break;

@@ -392,8 +392,6 @@ namespace Garderio.Emulators.PrinterEmulators
          
          m_threadDoneSignal.Close();
          m_threadDoneSignal = null;
-         m_mainPollingSignal.Close();
-         m_mainPollingSignal = null;
 
       }
 
@@ -410,6 +408,8 @@ namespace Garderio.Emulators.PrinterEmulators
          PrinterEngineTrace.TraceInfo("CPrinterEngineBase.EliminateThreads: Destroying Page Queue");
          this.m_dataProcessorThread.Abort();
          this.m_dataProcessorThread = null;
+         this.m_pagePrintingQueueThread.Abort();
+         this.m_pagePrintingQueueThread = null;
       }
 
 

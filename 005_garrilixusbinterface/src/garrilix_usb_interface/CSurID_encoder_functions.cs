@@ -471,7 +471,7 @@ namespace SurID_encoder_interface
             byte[] firmware_data; 
             Exception m;
 
-            using (BinaryReader binary_reader = new BinaryReader(File.Open(fileName, FileMode.Open)))
+            using (BinaryReader binary_reader = new BinaryReader(File.OpenRead(fileName)))
             {
                 try
                 { firmware_data = binary_reader.ReadBytes((int)(binary_reader.BaseStream.Length)); }

@@ -484,6 +484,12 @@ namespace Garderio.Emulators.CommunicationsPipe
 			m_keepGoing = false;
 			
 			//-------------------------------------------------------------------------------------------------
+	    	// Nothing more to stop if the thread has not made its signals yet, or is stopped already
+	    	//-------------------------------------------------------------------------------------------------
+			if(m_threadDoneSignal == null)
+				return;
+			
+			//-------------------------------------------------------------------------------------------------
 	    	// Set the main polling signal
 	    	//-------------------------------------------------------------------------------------------------
 			m_mainPollingSignal.Set();

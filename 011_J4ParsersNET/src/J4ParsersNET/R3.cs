@@ -111,7 +111,7 @@ namespace Garderio.Emulators.PrintJobDataParsers
 
 							if (!PreProcessMessage(m_sPacketDataChannel))
 							{
-								AddStreamData(m_sPacketDataChannel.Payload, m_sPacketDataChannel.PayloadSize);
+								AddStreamData(m_sPacketDataChannel.Payload, m_dataSPacketSize);
 								if (m_dataStreamEnd != 0)
 								{
 									if (ParseStreamData() == true)

@@ -78,7 +78,8 @@ namespace Garderio.Emulators.PrinterEmulators
 			"10POLY",
 			"ALTPATCH",
 			"REGFILM",
-			"HOLOFILM"};
+			"HOLOFILM",
+			"NONE"};
 
 		private static string[] m_DTC4500e_DEVMODE_LAMINATION_STRINGS = {
 			"CLEAR",

@@ -200,8 +200,9 @@ namespace Garderio.Emulators.PrinterEmulators
 		//Tell the thread to stop
 		public virtual void ThreadStop()
 		{
-			//Tell the poll loop to stop
+			//Tell the poll loop to stop, and wake it if it waits for a page
 			m_keepGoing = false;
+			m_pageInQueueSignal.Set();
 
 			//Wait for the thread to finish all of its work and tell us that it is done.
 			m_threadDoneSignal.WaitOne();

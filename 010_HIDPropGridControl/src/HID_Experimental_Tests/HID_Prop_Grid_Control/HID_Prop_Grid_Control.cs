@@ -58,6 +58,8 @@ namespace HidPropertyGridControls
         // internally used to keep track of result of intializationt
         private int m_iResult;
         private string m_sCreationError;
+        // the user the grid is shown to, whose edit rights apply
+        private string m_sUser;
 
         private System.ComponentModel.IContainer components = null;
         private SplitContainer splitContainer1;
@@ -289,6 +291,7 @@ namespace HidPropertyGridControls
         public void Show(string sUser)
         {
             // create the data grid with all the elements in a two column
+            m_sUser = sUser;
             dgvProperties.Rows.Clear();
             if (m_PropertyDefs != null)
             {
@@ -646,7 +649,8 @@ namespace HidPropertyGridControls
         /// <param name="sRawProperty"></param>
         private void SetRawProperty(CPropertyDef myPropertyDef, string sRawProperty)
         {
-            // if there no properties at all then just return as this should never happen
+            // start the list if no property file was loaded
+            if (m_Properties == null) m_Properties = new ArrayList();
             if (m_Properties != null)
             {
                 // search for a match in the existing properties
@@ -694,7 +698,7 @@ namespace HidPropertyGridControls
             string sRawProperty = "";
             string sDisplayProperty = "";
             CPropertyDef myDef = (CPropertyDef)(dgvProperties.Rows[e.RowIndex].Tag);
-            if (myDef != null)
+            if (myDef != null && myDef.Editable(m_sUser))
             {
                 switch (myDef.DataType.ToUpper())
                 {

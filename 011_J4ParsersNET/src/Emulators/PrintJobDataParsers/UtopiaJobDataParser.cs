@@ -713,7 +713,7 @@ namespace Garderio.Emulators.PrintJobDataParsers
                     if ((ushort)m_dataSPacketIndex == m_dataSPacketSize + 8)
                     {
                         m_sPacketDataChannel = new SPacket(m_dataToBeSpacketed);
-                        AddStreamData(m_sPacketDataChannel.Payload, m_sPacketDataChannel.PayloadSize);
+                        AddStreamData(m_sPacketDataChannel.Payload, m_dataSPacketSize);
 
                         if (m_dataStreamEnd != 0)
                         {

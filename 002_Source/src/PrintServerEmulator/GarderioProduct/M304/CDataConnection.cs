@@ -323,7 +323,7 @@ namespace Garderio.Emulators.PrintServerEmulators
                 if ((!m_canUseBeginReadSignal.WaitOne(0, false)) && (m_readAsyncResult != null))
                 {
                     PrintServerTrace.TraceInfo("CDataConnection.MainPollingLoop: ENDING A OUTSTANDING READ ON THE STREAM " + ThreadName);
-                    m_tcpStream.EndRead(m_readAsyncResult);
+                    m_readCompleteSignal.WaitOne(); // the read callback ends the read
                     m_canUseBeginReadSignal.Set();
                 }
 
@@ -358,6 +358,7 @@ namespace Garderio.Emulators.PrintServerEmulators
             if (m_threadDoneSignal != null)
             {
                 m_readCompleteSignal.Set(); // finish the main polling loop quickly
+                m_keepAlivesStartedSignal.Set(); // even when it waits for keep alives
                 m_threadDoneSignal.WaitOne(); // wait until the thread has finished
 
                 // cleanup
