@@ -35,7 +35,7 @@ namespace Garderio.Emulators.PrintServerEmulators
 		private System.Threading.Thread m_rawConnectorThread;
 		private System.Threading.Thread m_sessionQueueThread;
 
-		// For SignalR interface to monitor incoming portions of a job.
+		// For the pipe interfaces to monitor incoming portions of a job.
 		private Garderio.Emulators.CommunicationsPipe.CommandBufferFromPrintServerEventHandler m_commandBufferFromPrintServer = null;
 		private Garderio.Emulators.CommunicationsPipe.DataBufferFromPrintServerEventHandler m_dataBufferFromPrintServer = null;
 		private DataPacketFromPortMonitorEventHandler m_dataPacketFromPortMonitor = null;
@@ -80,7 +80,7 @@ namespace Garderio.Emulators.PrintServerEmulators
 
 
 
-		// For forwarding job complete events thru to XInclude component
+		// For forwarding job complete events thru to the network printer
 		public void FirePrintServerJobComplete(PrintServerJobCompleteEventArgs evJobReceived)
 		{
 			if(this.PrintServerJobComplete != null)

@@ -18,7 +18,7 @@ namespace Garderio.Emulators.PrintServerEmulators
 	/// <summary>
 	/// CSessionQueue is used to process Sessions in a queued manner.
 	/// </summary>
-	internal partial class CSessionQueue : ISessionQueueInternal, ISessionQueuePublic, ISessionQueuePrivate, IDisposable
+	internal class CSessionQueue : ISessionQueueInternal, ISessionQueuePublic, ISessionQueuePrivate, IDisposable
 	{
 		private bool				m_isDisposed = false;
 		private IPrintServerSessionPrivate		m_activeSession;

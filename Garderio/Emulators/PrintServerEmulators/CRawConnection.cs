@@ -156,7 +156,7 @@ namespace Garderio.Emulators.PrintServerEmulators
 					{
 						if (m_canUseBeginReadSignal.WaitOne(0,false))
 						{
-							m_readAsyncResult = m_tcpStream.BeginRead(m_rxBuffer, 0, m_rxBuffer.Length, new AsyncCallback(RawPathReadCompleteCallback), (object) m_tcpStream);
+							m_readAsyncResult = m_tcpStream.BeginRead(m_rxBuffer, 0, m_rxBuffer.Length, new AsyncCallback(RawPathReadCompleteCallback), m_tcpStream);
 							m_canUseBeginReadSignal.Reset();
 						}
 						bool theResult = m_readCompleteSignal.WaitOne();

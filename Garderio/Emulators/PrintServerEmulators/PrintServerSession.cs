@@ -247,82 +247,26 @@ namespace Garderio.Emulators.PrintServerEmulators
 		//
 		// PrintServerSessionStatusChanged
 		//
-		private PrintServerSessionStatusChangedEventHandler _printServerSessionStatusChanged;
-		public event PrintServerSessionStatusChangedEventHandler PrintServerSessionStatusChanged 
-		{
-			add 
-			{
-				PrintServerSessionStatusChangedEventHandler handler1 = this._printServerSessionStatusChanged;
-				PrintServerSessionStatusChangedEventHandler handler1b;
-				do 
-				{
-					handler1b = handler1;
-					PrintServerSessionStatusChangedEventHandler handler2 = (PrintServerSessionStatusChangedEventHandler) System.Delegate.Combine( handler1b, value );
-					handler1 = System.Threading.Interlocked.CompareExchange<PrintServerSessionStatusChangedEventHandler>( ref this._printServerSessionStatusChanged, handler2, handler1b );
-				} 
-				while( handler1 != handler1b );
-			}
-
-			remove 
-			{
-				PrintServerSessionStatusChangedEventHandler handler1 = this._printServerSessionStatusChanged;
-				PrintServerSessionStatusChangedEventHandler handler1b;
-				do 
-				{
-					handler1b = handler1;
-					PrintServerSessionStatusChangedEventHandler handler2 = (PrintServerSessionStatusChangedEventHandler) System.Delegate.Remove( handler1b, value );
-					handler1 = System.Threading.Interlocked.CompareExchange<PrintServerSessionStatusChangedEventHandler>( ref this._printServerSessionStatusChanged, handler2, handler1b );
-				} 
-				while( handler1 != handler1b );
-			}
-		}
+		public event PrintServerSessionStatusChangedEventHandler PrintServerSessionStatusChanged;
 
 		protected void FireStatusChanged( PrintServerSessionStatusChangedEventArgs evStateChanged ) 
 		{
-			if( _printServerSessionStatusChanged != null )
+			if( PrintServerSessionStatusChanged != null )
 			{
-				_printServerSessionStatusChanged( this, evStateChanged );
+				PrintServerSessionStatusChanged( this, evStateChanged );
 			}
 		}
 
 		//
-		// _printServerQueuePositionChanged
+		// QueuePositionChanged
 		//
-		private PrintServerQueuePositionChangedEventHandler _printServerQueuePositionChanged;
-		public event PrintServerQueuePositionChangedEventHandler QueuePositionChanged 
-		{
-			add 
-			{
-				PrintServerQueuePositionChangedEventHandler handler1 = this._printServerQueuePositionChanged;
-				PrintServerQueuePositionChangedEventHandler handler1b;
-				do 
-				{
-					handler1b = handler1;
-					PrintServerQueuePositionChangedEventHandler handler2 = (PrintServerQueuePositionChangedEventHandler) System.Delegate.Combine( handler1b, value );
-					handler1 = System.Threading.Interlocked.CompareExchange<PrintServerQueuePositionChangedEventHandler>( ref this._printServerQueuePositionChanged, handler2, handler1b );
-				} 
-				while( handler1 != handler1b );
-			}
-
-			remove 
-			{
-				PrintServerQueuePositionChangedEventHandler handler1 = this._printServerQueuePositionChanged;
-				PrintServerQueuePositionChangedEventHandler handler1b;
-				do 
-				{
-					handler1b = handler1;
-					PrintServerQueuePositionChangedEventHandler handler2 = (PrintServerQueuePositionChangedEventHandler) System.Delegate.Remove( handler1b, value );
-					handler1 = System.Threading.Interlocked.CompareExchange<PrintServerQueuePositionChangedEventHandler>( ref this._printServerQueuePositionChanged, handler2, handler1b );
-				} 
-				while( handler1 != handler1b );
-			}
-		}
+		public event PrintServerQueuePositionChangedEventHandler QueuePositionChanged;
 
 		protected void FireQueuePositionChanged(PrintServerQueuePositionChangedEventArgs evQueuePositionChanged ) 
 		{
-			if( _printServerQueuePositionChanged != null )
+			if( QueuePositionChanged != null )
 			{
-				_printServerQueuePositionChanged( this, evQueuePositionChanged );
+				QueuePositionChanged( this, evQueuePositionChanged );
 			}
 		}
 
@@ -454,9 +398,9 @@ namespace Garderio.Emulators.PrintServerEmulators
 			//
 			// Unhook all queue position listeners
 			//
-			if (_printServerQueuePositionChanged != null)
+			if (QueuePositionChanged != null)
 			{
-				foreach (Delegate queueDelegate in _printServerQueuePositionChanged.GetInvocationList())
+				foreach (Delegate queueDelegate in QueuePositionChanged.GetInvocationList())
 				{
 					PrintServerQueuePositionChangedEventHandler queueHandler = (PrintServerQueuePositionChangedEventHandler) queueDelegate;
 					try
@@ -468,15 +412,15 @@ namespace Garderio.Emulators.PrintServerEmulators
 						PrintServerTrace.TraceInfo( "CPrintServerSession.DisposeUnmanagedObjects: Exception={0} ", ex.Message );
 					}
 				}
-				_printServerQueuePositionChanged = null;
+				QueuePositionChanged = null;
 			}
 
 			//
 			// Unhook all status listeners
 			//
-			if (_printServerSessionStatusChanged != null)
+			if (PrintServerSessionStatusChanged != null)
 			{
-				foreach (Delegate statusDelegate in _printServerSessionStatusChanged.GetInvocationList())
+				foreach (Delegate statusDelegate in PrintServerSessionStatusChanged.GetInvocationList())
 				{
 					PrintServerSessionStatusChangedEventHandler statusHandler = (PrintServerSessionStatusChangedEventHandler) statusDelegate;
 					try
@@ -488,7 +432,7 @@ namespace Garderio.Emulators.PrintServerEmulators
 						PrintServerTrace.TraceInfo( "CPrintServerSession.DisposeUnmanagedObjects: Exception={0} ", ex.Message );
 					}
 				}
-				_printServerSessionStatusChanged = null;
+				PrintServerSessionStatusChanged = null;
 			}
 		}
 
@@ -517,7 +461,7 @@ namespace Garderio.Emulators.PrintServerEmulators
 	//
 	// class CRawConnectionManager
 	//
-	internal partial class CRawConnectionManager: IRawConnectionManagerInternal, IRawConnectionManagerPrivate, IDisposable
+	internal class CRawConnectionManager: IRawConnectionManagerInternal, IRawConnectionManagerPrivate, IDisposable
 	{
 		#region Enumerations
 

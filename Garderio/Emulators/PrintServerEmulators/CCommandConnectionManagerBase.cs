@@ -293,7 +293,7 @@ namespace Garderio.Emulators.PrintServerEmulators
                 private void MainPollingLoop()
                 {
                         m_tcpListener = new TcpListener(m_endPoint);
-                        m_tcpListener.Start(((IPrintServerPrivate)m_printServer).MaxConnections*2);
+                        m_tcpListener.Start(m_printServer.MaxConnections*2);
 
                         m_canUseBeginAcceptSignal = new ManualResetEvent(false);
                         m_canUseBeginAcceptSignal.Set();
@@ -350,7 +350,7 @@ namespace Garderio.Emulators.PrintServerEmulators
                         newCommandConnection.Disconnected +=
                         new CommandPathDisconnectedEventHandler(this.CommandPathDisconnectedEventHandler);
                         newCommandConnection.CommandPathSessionBound +=
-                        new CCommandConnection.CommandPathSessionBoundEventHandler(((IPrintServerPrivate)(this.m_printServer)).CommandPathSessionBoundEventHandler);
+                        new CCommandConnection.CommandPathSessionBoundEventHandler(this.m_printServer.CommandPathSessionBoundEventHandler);
 
                         newCommandConnection.PrintServer = m_printServer;
 

@@ -12,7 +12,7 @@ namespace Garderio.Emulators.PrintServerEmulators
 	/// This class implements the microplex protocol over TCP to communicate command level information,
 	/// which includes JOB_CLOSE messages.
 	/// </summary>
-	public partial class CCommandConnection : ICommandConnectionInternal, ICommandConnectionPublic, ICommandConnectionPrivate, IDisposable
+	public class CCommandConnection : ICommandConnectionInternal, ICommandConnectionPublic, ICommandConnectionPrivate, IDisposable
 	{
 		// This code added by Dispose pattern to correctly implement the disposable pattern.
 		// Dispose() calls Dispose(true)
@@ -600,7 +600,7 @@ namespace Garderio.Emulators.PrintServerEmulators
 
 				//SEND KEEP ALIVE
 				if ((m_keepAlivePeriodSeconds != 0)) {
-					if ((sendKeepAliveElapsedTimeMillisec >= (m_keepAlivePeriodSeconds * 700))) {
+					if ((sendKeepAliveElapsedTimeMillisec >= (m_keepAlivePeriodSeconds * SEND_KEEP_ALIVE_MSEC_MULT))) {
 						//a second is a second is a second, right,
 						m_timeLastKeepAliveSent = currentTime;
 						CommandPathResponsePacketType aKeepAlivePacket = new CommandPathResponsePacketType();
@@ -614,7 +614,7 @@ namespace Garderio.Emulators.PrintServerEmulators
 						m_keepAlivesSent++;
 					}
 
-					if (recvKeepAliveElapsedTimeMillisec > (m_keepAliveTimeoutSeconds * 1500)) {
+					if (recvKeepAliveElapsedTimeMillisec > (m_keepAliveTimeoutSeconds * RECV_KEEP_ALIVE_MSEC_MULT)) {
 						//WE DIDN'T GET EXPECTED KEEP ALIVES FROM THE PRINTER
 						//if the PJL port does not get a keep alive to detect a disconnect,
 						//it will not disconnect

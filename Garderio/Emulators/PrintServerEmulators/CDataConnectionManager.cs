@@ -195,7 +195,7 @@ namespace Garderio.Emulators.PrintServerEmulators
         /// </summary>
         public void ThreadStartHandler()
         {
-            this.m_sessionId = (ushort)SESSION_SEED;
+            this.m_sessionId = SESSION_SEED;
             this.m_endPoint = new IPEndPoint(this.m_IPAddress, this.m_portNumber);
                 
             this.m_threadDoneSignal = new AutoResetEvent(false);
@@ -230,7 +230,7 @@ namespace Garderio.Emulators.PrintServerEmulators
             if (this.m_connectionCompleteSignal != null)
                 this.m_connectionCompleteSignal.Set();
 
-            while(!this.m_threadDoneSignal.WaitOne(new TimeSpan(0, 0, 0, (int)STOP_TIMEOUT), false))
+            while(!this.m_threadDoneSignal.WaitOne(new TimeSpan(0, 0, 0, STOP_TIMEOUT), false))
             {
                 PrintServerTrace.TraceInfo("DataConnectionManager: Waiting again for MainPollingLoop to stop");
             }
@@ -273,7 +273,7 @@ namespace Garderio.Emulators.PrintServerEmulators
         {
             // Setup the print server.
             this.m_IPAddress = IPAddress.Parse(ipAddress);
-            this.m_printServer = (IPrintServerPrivate)printServer;
+            this.m_printServer = printServer;
             this.m_portNumber = portNumber;
 
             this.m_mainThreadObjectCreationDelegate = del;
@@ -308,7 +308,7 @@ namespace Garderio.Emulators.PrintServerEmulators
         /// <returns> The connection or null.</returns>
         IDataConnectionInternal IDataConnectionManagerPrivate.FindDataConnection(ushort sessionId)
         {
-            foreach(IDataConnectionInternal dataConnection in (ArrayList)this.m_syncedConnectionList)
+            foreach(IDataConnectionInternal dataConnection in this.m_syncedConnectionList)
             {
                 if (dataConnection.SessionId == sessionId)
                     return dataConnection;
@@ -433,16 +433,16 @@ namespace Garderio.Emulators.PrintServerEmulators
                 this.m_sessionId++;
 
                 IDataConnectionPrivate dataConnection = new CDataConnection((TcpClient)this.m_acceptedClients.Dequeue(), this.m_sessionId);
-                IPrintServerSessionPrivate printServer = new CPrintServerSession(dataConnection, (ushort)(this.m_sessionId));
+                IPrintServerSessionPrivate session = new CPrintServerSession(dataConnection, this.m_sessionId);
 
-                dataConnection.Session = printServer;
+                dataConnection.Session = session;
                 dataConnection.PrintServer = this.m_printServer;
-                printServer.PrintServer = this.m_printServer;
+                session.PrintServer = this.m_printServer;
        
                 // Make the front door listen for the end events of this connection.
                 dataConnection.Connected += new DataPathConnectedEventHandler(this.DataPathConnectedEventHandler);
                 dataConnection.Disconnected += new DataPathDisconnectedEventHandler(this.DataPathDisconnectedEventHandler);
-                dataConnection.Disconnected += new DataPathDisconnectedEventHandler(printServer.DataPathDisconnectedEventHandler);
+                dataConnection.Disconnected += new DataPathDisconnectedEventHandler(session.DataPathDisconnectedEventHandler);
 
                 Thread newThread = new Thread(new ThreadStart(dataConnection.ThreadStartHandler));
                 dataConnection.Start(newThread);
