@@ -288,7 +288,7 @@ namespace Garderio.Emulators.PrinterEmulators
       {
          MainPollingEventEncapsulationType et = new MainPollingEventEncapsulationType(MainPollingEventsSeenType.STATUS_CHANGED, e);
 
-         m_syncedEventQueue.Enqueue((object)et);             // Queue the raw page Rxed event
+         m_syncedEventQueue.Enqueue(et);             // Queue the raw page Rxed event
          m_mainPollingSignal.Set();
       }
 
@@ -495,7 +495,7 @@ namespace Garderio.Emulators.PrinterEmulators
                 }
                 MainPollingEventEncapsulationType et = new MainPollingEventEncapsulationType(MainPollingEventsSeenType.COMMAND_CHANNEL_RXD, b);
 
-                m_syncedEventQueue.Enqueue((object)et);             // Queue the raw page Rxed event
+                m_syncedEventQueue.Enqueue(et);             // Queue the raw page Rxed event
                 m_mainPollingSignal.Set();
             }
       }
@@ -598,7 +598,7 @@ namespace Garderio.Emulators.PrinterEmulators
                 }
                 MainPollingEventEncapsulationType et = new MainPollingEventEncapsulationType(MainPollingEventsSeenType.DATA_CHANNEL_RXD , b);
 
-                m_syncedEventQueue.Enqueue((object)et);             // Queue the raw page Rxed event
+                m_syncedEventQueue.Enqueue(et);             // Queue the raw page Rxed event
                 m_mainPollingSignal.Set();
             }
       }
@@ -627,7 +627,7 @@ namespace Garderio.Emulators.PrinterEmulators
           { 
             MainPollingEventEncapsulationType et = new MainPollingEventEncapsulationType(MainPollingEventsSeenType.RESPONSE_FROM_PARSER, lastRequestFromParserArgs.LastRequestThisPacket);
 
-            m_syncedEventQueue.Enqueue((object)et);             // Queue the raw page Rxed event
+            m_syncedEventQueue.Enqueue(et);             // Queue the raw page Rxed event
             m_mainPollingSignal.Set();
          }
          else
@@ -1180,9 +1180,9 @@ namespace Garderio.Emulators.PrinterEmulators
          {
             if (false == m_cardCountAvailableSignal.WaitOne(STOP_TIMEOUT*1000,false))
                 PrinterEngineTrace.TraceInfo("PrinterEngineBase.CardCount: GETTING TIMED OUT");
-            uint mycard = m_cardCount;
+            uint cardCount = m_cardCount;
             m_cardCountAvailableSignal.Set();
-            return mycard;
+            return cardCount;
          }
          set
          {
@@ -1228,9 +1228,9 @@ namespace Garderio.Emulators.PrinterEmulators
          {
             if (false == m_errorStatusAvailableSignal.WaitOne(STOP_TIMEOUT * 1000, false))
                 PrinterEngineTrace.TraceInfo("PrinterEngineBase.ErrorStatus: GETTING TIMED OUT"); 
-            GenericPrinterErrorStatusEnum theres = m_errorStatus;
+            GenericPrinterErrorStatusEnum errorStatus = m_errorStatus;
             m_errorStatusAvailableSignal.Set(); 
-            return theres;
+            return errorStatus;
          }
          set
          {

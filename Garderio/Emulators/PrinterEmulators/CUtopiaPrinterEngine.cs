@@ -313,7 +313,7 @@ namespace Garderio.Emulators.PrinterEmulators
 						m_data[i] = thePayload[i + 8];
 				}
 				else							// Error (too small to contain a UtopiaMessage)
-					m_type = 0xFFFFFFFF;
+					m_type = (uint)UtopiaMessageTypes.Error;
 			}	// end of UtopiaMessage constructor...
 
 			public byte[] Data
@@ -773,17 +773,17 @@ namespace Garderio.Emulators.PrinterEmulators
 			{
 			case 1:
 				if (m_printerInfoSource.CurrentPrinterStatus.HasMifareEncoder)
-					s += 2.ToString() + "," + 1.ToString() + ";";
+					s += ((uint)ECardModuleType.eBAY_MIFARE).ToString() + "," + ((uint)ECardModuleStatus.eENC_IDLE).ToString() + ";";
 				if (m_printerInfoSource.CurrentPrinterStatus.HasIClassEncoder)
-					s += 3.ToString() + "," + 1.ToString() + ";";
+					s += ((uint)ECardModuleType.eBAY_ICLASS).ToString() + "," + ((uint)ECardModuleStatus.eENC_IDLE).ToString() + ";";
 				if (!m_printerInfoSource.CurrentPrinterStatus.HasMifareEncoder && !m_printerInfoSource.CurrentPrinterStatus.HasIClassEncoder)
 					s += "0,0" + ";";
 				break;
 			case 2:
 				if (m_printerInfoSource.CurrentPrinterStatus.HasProxEncoder)
-					s += 1.ToString() + "," + 1.ToString() + ";";
+					s += ((uint)ECardModuleType.eBAY_PROX).ToString() + "," + ((uint)ECardModuleStatus.eENC_IDLE).ToString() + ";";
 				if (m_printerInfoSource.CurrentPrinterStatus.HasContactEncoder)
-					s += 4.ToString() + "," + 1.ToString() + ";";
+					s += ((uint)ECardModuleType.eBAY_SMART).ToString() + "," + ((uint)ECardModuleStatus.eENC_IDLE).ToString() + ";";
 				if (!m_printerInfoSource.CurrentPrinterStatus.HasProxEncoder && !m_printerInfoSource.CurrentPrinterStatus.HasContactEncoder)
 					s += "0,0" + ";";
 				break;
@@ -1141,7 +1141,7 @@ namespace Garderio.Emulators.PrinterEmulators
 			switch(utilityCommandMessage.CommandInstruction)
 			{
 				// Get the laminator's film type settings
-				case 2:	// LAMINATOR_GET_ALL_LAM_INFO
+				case (uint)LaminatorInstruction.GET_ALL_LAM_INFO:
 				{
 					if (utilityCommandMessage.Parameter1 == 0)		// Parameter1 == 0 => user divs; == 1 => default divs
 						responseRequest = PrinterResponseRequest.LAM_USER_STRUCTURE;
@@ -1151,11 +1151,11 @@ namespace Garderio.Emulators.PrinterEmulators
 					break;
 				}
 				// Get the laminator's auto-detect parameters
-				case 4:	// LAMINATOR_GET_LAMINATE_FILM_INFO
+				case (uint)LaminatorInstruction.GET_LAMINATE_FILM_INFO:
 				{
 
 					// Send back the autodetect values
-					responseRequest = (PrinterResponseRequest)(12 + utilityCommandMessage.Parameter2);
+					responseRequest = (PrinterResponseRequest)((uint)PrinterResponseRequest.DATA_LAMINATE_0 + utilityCommandMessage.Parameter2);
 					PrinterEngineTrace.TraceInfo("CUtopiaPrinterEngine.LaminatorUtilityCommand: DATA_LAMINATE{0} request", utilityCommandMessage.Parameter2.ToString());
 					break;
 				}

@@ -633,56 +633,56 @@ namespace Garderio.Emulators.PrinterEmulators
 
 		public static uint ConvertDevmodeUintToRibbonUint(EmulatorModelType printerModel, uint devmodeRibbonType)
 		{
-			string[] strArray;
+			string[] arrayDevmodeRibbons;
 			switch (printerModel)
 			{
 				case EmulatorModelType.HDP5000:
-					strArray = m_HDP5000_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_HDP5000_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.DTC1000M:
-					strArray = m_DTC1000M_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_DTC1000M_DEVMODE_RIBBON_STRINGS;
 					break;
                 case EmulatorModelType.DTC1000:
-					strArray = m_DTC1000_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_DTC1000_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.DTC4000:
-					strArray = m_DTC4000_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_DTC4000_DEVMODE_RIBBON_STRINGS;
 					break;
                 case EmulatorModelType.DTC4500:
-					strArray = m_DTC4500_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_DTC4500_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.DTC1000Me:
-					strArray = m_DTC1000Me_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_DTC1000Me_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.C50:
-					strArray = m_C50_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_C50_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.DTC1250e:
-					strArray = m_DTC1250e_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_DTC1250e_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.DTC4250e:
-					strArray = m_DTC4250e_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_DTC4250e_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.DTC4500e:
-					strArray = m_DTC4500e_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_DTC4500e_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.HDP8500:
-					strArray = m_HDP8500_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_HDP8500_DEVMODE_RIBBON_STRINGS;
 					break;
 				default:
-					strArray = m_HDP5000_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_HDP5000_DEVMODE_RIBBON_STRINGS;
 					break;
 			}
 
-			uint uint2 = 0;
-			string str2 = strArray[devmodeRibbonType];			
-			foreach (string str in m_GENERIC_DEVMODE_RIBBON_STRINGS)
+			uint genericIndex = 0;
+			string devmodeRibbonString = arrayDevmodeRibbons[devmodeRibbonType];			
+			foreach (string genericString in m_GENERIC_DEVMODE_RIBBON_STRINGS)
 			{
-				if (str2.CompareTo(str) == 0)
+				if (devmodeRibbonString.CompareTo(genericString) == 0)
 				{
-					return uint2;
+					return genericIndex;
 				}
-				uint2++;
+				genericIndex++;
 			}
 			return 0;
 		}
@@ -691,48 +691,48 @@ namespace Garderio.Emulators.PrinterEmulators
 		// each printer has their own unique list.
 		public static string ConvertDevmodeUintToDevmodeString(EmulatorModelType printerModel, uint devmodeRibbon)
 		{
-			string[] strArray;
+			string[] arrayDevmodeRibbons;
 			switch (printerModel)
 			{
 				case EmulatorModelType.HDP5000:
-					strArray = m_HDP5000_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_HDP5000_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.DTC1000M:
-					strArray = m_DTC1000M_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_DTC1000M_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.DTC1000:
-					strArray = m_DTC1000_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_DTC1000_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.DTC4000:
-					strArray = m_DTC4000_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_DTC4000_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.DTC4500:
-					strArray = m_DTC4500_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_DTC4500_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.DTC1000Me:
-					strArray = m_DTC1000Me_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_DTC1000Me_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.C50:
-					strArray = m_C50_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_C50_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.DTC1250e:
-					strArray = m_DTC1250e_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_DTC1250e_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.DTC4250e:
-					strArray = m_DTC4250e_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_DTC4250e_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.DTC4500e:
-					strArray = m_DTC4500e_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_DTC4500e_DEVMODE_RIBBON_STRINGS;
 					break;
 				case EmulatorModelType.HDP8500:
-					strArray = m_HDP8500_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_HDP8500_DEVMODE_RIBBON_STRINGS;
 					break;
 				default:
-					strArray = m_HDP5000_DEVMODE_RIBBON_STRINGS;
+					arrayDevmodeRibbons = m_HDP5000_DEVMODE_RIBBON_STRINGS;
 					break;
 			}
 
-			return strArray[devmodeRibbon];
+			return arrayDevmodeRibbons[devmodeRibbon];
 		}
 	
 
