@@ -47,7 +47,7 @@ namespace EmulatorApp
         private string m_sHasDualInputHopper = "Has Dual Input Hopper";
         private string m_sHasDualOutputHopper = "Has Dual Output Hopper";
 
-        private PrinterMutualConfig m_printerMutalConfig = null;
+        private PrinterMutualConfig m_printerMutualConfig = null;
 
         /// <summary> 
         /// Required designer variable.
@@ -150,7 +150,7 @@ namespace EmulatorApp
             lstPrinterType.SelectedIndex = (int)(EmulatorModelType.HDP8500);
             lstRibbonType.SelectedIndex = 1;
 
-            m_printerMutalConfig = new PrinterMutualConfig();
+            m_printerMutualConfig = new PrinterMutualConfig();
         }
        
         private void lstPrinterType_SelectedIndexChanged(object sender, System.EventArgs e)
@@ -160,10 +160,10 @@ namespace EmulatorApp
             lstLamType.Items.Clear();
             clbHardwareFeatures.Items.Clear();
 
-            EmulatorModelType theSetNumber = (EmulatorModelType)lstPrinterType.SelectedIndex;
+            EmulatorModelType selectedModel = (EmulatorModelType)lstPrinterType.SelectedIndex;
 
             // Set hardware features
-            switch (theSetNumber)
+            switch (selectedModel)
             {
                 case EmulatorModelType.DTC4500:                 // Has laminator
                 case EmulatorModelType.DTC4500e:
@@ -176,7 +176,7 @@ namespace EmulatorApp
                     break;
             }
 
-            switch (theSetNumber)
+            switch (selectedModel)
             {
                 case EmulatorModelType.DTC1000:                 // Has flipper
                 case EmulatorModelType.DTC4000:
@@ -194,7 +194,7 @@ namespace EmulatorApp
                     break;
             }
 
-            switch (theSetNumber)
+            switch (selectedModel)
             {
                 case EmulatorModelType.DTC1000:                 // All different magnetic encoders
                 case EmulatorModelType.DTC4000:
@@ -212,7 +212,7 @@ namespace EmulatorApp
                     break;
             }
 
-            switch (theSetNumber)
+            switch (selectedModel)
             {
                 case EmulatorModelType.DTC1000:
                 case EmulatorModelType.DTC4000:
@@ -230,7 +230,7 @@ namespace EmulatorApp
                     break;
             }
 
-            switch (theSetNumber)
+            switch (selectedModel)
             {
                 case EmulatorModelType.DTC1000:
                 case EmulatorModelType.DTC4000:
@@ -254,7 +254,7 @@ namespace EmulatorApp
                     break;
             }
 
-            switch (theSetNumber)
+            switch (selectedModel)
             {
                 case EmulatorModelType.HDP8500:                 // HDP 8500 has the following features
 
@@ -270,7 +270,7 @@ namespace EmulatorApp
                     break;
             }
 
-            switch (theSetNumber)
+            switch (selectedModel)
             {
                 case EmulatorModelType.DTC4000:                 // These following have dual hoppers
                 case EmulatorModelType.DTC4500:
@@ -285,7 +285,7 @@ namespace EmulatorApp
                     break;
             }
 
-            switch (theSetNumber)
+            switch (selectedModel)
             {
                 case EmulatorModelType.HDP8500:
 
@@ -298,7 +298,7 @@ namespace EmulatorApp
             // Set printer ribbon type based on which printer they have chosen
             // Also enable / disable the Film type
 
-            switch (theSetNumber)
+            switch (selectedModel)
             {
                 case EmulatorModelType.DTC1000M:
                     {
@@ -508,24 +508,24 @@ namespace EmulatorApp
             object sender,
             NetworkPrinterPagePrintedEventArgs e)
         {
-            MainPollingIncidentEncapsulationType encapsulatedSomethingOrOther
+            MainPollingIncidentEncapsulationType encapsulatedIncident
                 = new MainPollingIncidentEncapsulationType(
                 MainPollingIncidentSeenType.PRINTER_PAGE_PRINTED,
                 e.PrinterPage);
 
-            m_syncedQueue.Enqueue(encapsulatedSomethingOrOther);
+            m_syncedQueue.Enqueue(encapsulatedIncident);
         }
 
         private void garderioNetworkPrinterEmulator_PrintServerJobReceived(
             object sender,
             JobReceivedEventArgs e)
         {
-            MainPollingIncidentEncapsulationType encapsulatedSomethingOrOther
+            MainPollingIncidentEncapsulationType encapsulatedIncident
                 = new MainPollingIncidentEncapsulationType(
                 MainPollingIncidentSeenType.PRINT_SERVER_JOB_RECEVIEVED,
                 e);
 
-            m_syncedQueue.Enqueue(encapsulatedSomethingOrOther);
+            m_syncedQueue.Enqueue(encapsulatedIncident);
         }
 
         private void btnStartStop_Click(object sender, System.EventArgs e)
@@ -543,18 +543,18 @@ namespace EmulatorApp
                 IGarderioNetworkPrinterEmulatorPublic currPrinter;
                 int currPrinterPort = (int)numPort.Value;
 
-                m_printerMutalConfig.HasLaminator = false;
-                m_printerMutalConfig.HasFlipper = false;
-                m_printerMutalConfig.HasMagEncoder = false;
-                m_printerMutalConfig.HasContactEncoder = false;
-                m_printerMutalConfig.HasProxEncoder = false;
-                m_printerMutalConfig.HasMifareEncoder = false;
-                m_printerMutalConfig.HasIClassEncoder = false;
-                m_printerMutalConfig.HasBarcodeReader = false;
-                m_printerMutalConfig.HasLaserEngraver = false;
-                m_printerMutalConfig.HasLaserEncoder = false;
-                m_printerMutalConfig.HasDualInputHopper = false;
-                m_printerMutalConfig.HasDualOutputHopper = false;
+                m_printerMutualConfig.HasLaminator = false;
+                m_printerMutualConfig.HasFlipper = false;
+                m_printerMutualConfig.HasMagEncoder = false;
+                m_printerMutualConfig.HasContactEncoder = false;
+                m_printerMutualConfig.HasProxEncoder = false;
+                m_printerMutualConfig.HasMifareEncoder = false;
+                m_printerMutualConfig.HasIClassEncoder = false;
+                m_printerMutualConfig.HasBarcodeReader = false;
+                m_printerMutualConfig.HasLaserEngraver = false;
+                m_printerMutualConfig.HasLaserEncoder = false;
+                m_printerMutualConfig.HasDualInputHopper = false;
+                m_printerMutualConfig.HasDualOutputHopper = false;
 
                 for (int iCounter = 0; iCounter < clbHardwareFeatures.Items.Count; iCounter++)
                 {
@@ -563,75 +563,75 @@ namespace EmulatorApp
 
                     if (sHardwareFeature.Contains(m_sHasLaminator))
                     {
-                        m_printerMutalConfig.HasLaminator = bHardwareFeature;
+                        m_printerMutualConfig.HasLaminator = bHardwareFeature;
                     }
                     else if (sHardwareFeature.Contains(m_sHasFlipper))
                     {
-                        m_printerMutalConfig.HasFlipper = bHardwareFeature;
+                        m_printerMutualConfig.HasFlipper = bHardwareFeature;
                     }
                     else if (sHardwareFeature.Contains(m_sHasMagEncoder))
                     {
-                        m_printerMutalConfig.HasMagEncoder = bHardwareFeature;
+                        m_printerMutualConfig.HasMagEncoder = bHardwareFeature;
                     }
                     else if (sHardwareFeature.Contains(m_sHasSmartcardEncoder))
                     {
-                        m_printerMutalConfig.HasContactEncoder = bHardwareFeature;
+                        m_printerMutualConfig.HasContactEncoder = bHardwareFeature;
                     }
                     else if (sHardwareFeature.Contains(m_sHasProxEncoder))
                     {
-                        m_printerMutalConfig.HasProxEncoder = bHardwareFeature;
+                        m_printerMutualConfig.HasProxEncoder = bHardwareFeature;
                     }
                     else if (sHardwareFeature.Contains(m_sHasMifareEncoder))
                     {
-                        m_printerMutalConfig.HasMifareEncoder = bHardwareFeature;
+                        m_printerMutualConfig.HasMifareEncoder = bHardwareFeature;
                     }
                     else if (sHardwareFeature.Contains(m_sHasIClassEncoder))
                     {
-                        m_printerMutalConfig.HasIClassEncoder = bHardwareFeature;
+                        m_printerMutualConfig.HasIClassEncoder = bHardwareFeature;
                     }
                     else if (sHardwareFeature.Contains(m_sHasBarcodeReader))
                     {
-                        m_printerMutalConfig.HasBarcodeReader = bHardwareFeature;
+                        m_printerMutualConfig.HasBarcodeReader = bHardwareFeature;
                     }
                     else if (sHardwareFeature.Contains(m_sHasLaserEngraver))
                     {
-                        m_printerMutalConfig.HasLaserEngraver = bHardwareFeature;
+                        m_printerMutualConfig.HasLaserEngraver = bHardwareFeature;
                     }
                     else if (sHardwareFeature.Contains(m_sHasLaserEncoder))
                     {
-                        m_printerMutalConfig.HasLaserEncoder = bHardwareFeature;
+                        m_printerMutualConfig.HasLaserEncoder = bHardwareFeature;
                     }
                     else if (sHardwareFeature.Contains(m_sHasDualInputHopper))
                     {
-                        m_printerMutalConfig.HasDualInputHopper = bHardwareFeature;
+                        m_printerMutualConfig.HasDualInputHopper = bHardwareFeature;
                     }
                     else if (sHardwareFeature.Contains(m_sHasDualOutputHopper))
                     {
-                        m_printerMutalConfig.HasDualOutputHopper = bHardwareFeature;
+                        m_printerMutualConfig.HasDualOutputHopper = bHardwareFeature;
                     }
                 }
 
-                // Set muttal config based on the UI
-                m_printerMutalConfig.CardSize = MediaSize.CR80;
-                m_printerMutalConfig.RibbonType = lstRibbonType.SelectedItem.ToString();
-                m_printerMutalConfig.RibbonTypeID = (byte)lstRibbonType.SelectedIndex;
-                m_printerMutalConfig.RibbonRemainingPercent = (int)nudPercentRemaining.Value;
+                // Set mutual config based on the UI
+                m_printerMutualConfig.CardSize = MediaSize.CR80;
+                m_printerMutualConfig.RibbonType = lstRibbonType.SelectedItem.ToString();
+                m_printerMutualConfig.RibbonTypeID = (byte)lstRibbonType.SelectedIndex;
+                m_printerMutualConfig.RibbonRemainingPercent = (int)nudPercentRemaining.Value;
 
                 if (lstFilmType.Visible)
                 {
-                    m_printerMutalConfig.FilmType = lstFilmType.SelectedItem.ToString();
-                    m_printerMutalConfig.FilmTypeID = (byte)lstFilmType.SelectedIndex;
-                    m_printerMutalConfig.FilmRemainingPercent = (int)nudPercentRemaining.Value;
+                    m_printerMutualConfig.FilmType = lstFilmType.SelectedItem.ToString();
+                    m_printerMutualConfig.FilmTypeID = (byte)lstFilmType.SelectedIndex;
+                    m_printerMutualConfig.FilmRemainingPercent = (int)nudPercentRemaining.Value;
                 }
 
                 if (lstLamType.Visible)
                 {
-                    m_printerMutalConfig.LaminationType = lstLamType.SelectedItem.ToString();
-                    m_printerMutalConfig.LaminationTypeID = (byte)lstLamType.SelectedIndex;
-                    m_printerMutalConfig.LaminationRemainingPercent = (int)nudPercentRemaining.Value;
+                    m_printerMutualConfig.LaminationType = lstLamType.SelectedItem.ToString();
+                    m_printerMutualConfig.LaminationTypeID = (byte)lstLamType.SelectedIndex;
+                    m_printerMutualConfig.LaminationRemainingPercent = (int)nudPercentRemaining.Value;
                 }
 
-                m_printerMutalConfig.Model = (EmulatorModelType)lstPrinterType.SelectedIndex;
+                m_printerMutualConfig.Model = (EmulatorModelType)lstPrinterType.SelectedIndex;
 
                 // Start all the printers
                 for (int iCounter = 0; iCounter < (int)numEmulators.Value; ++iCounter)
@@ -644,11 +644,11 @@ namespace EmulatorApp
 
                     instanceConfiguration.PortNumber = currPrinterPort;
                     instanceConfiguration.InstanceName =
-                        m_printerMutalConfig.Model.ToString() + iCounter.ToString();
+                        m_printerMutualConfig.Model.ToString() + iCounter.ToString();
                     instanceConfiguration.PrinterModel =
-                        m_printerMutalConfig.Model;
+                        m_printerMutualConfig.Model;
 
-                    currPrinter = new GarderioNetworkPrinterWrapper(instanceConfiguration, iCounter, m_printerMutalConfig);
+                    currPrinter = new GarderioNetworkPrinterWrapper(instanceConfiguration, iCounter, m_printerMutualConfig);
 
                     currPrinter.PrintServer.SupportRaw = chkSupportRaw.Checked;
                     currPrinter.PrinterEngine.SavePagesToJpg = chkSavePagesToJpg.Checked;
@@ -811,7 +811,7 @@ namespace EmulatorApp
                             JobReceivedEventArgs e1 = (JobReceivedEventArgs)currIncOEnc.ObjectMarriedToIncident;
 
                             PrintJobInfo currPrinterJob =
-                                (PrintJobInfo)e1.Job;
+                                e1.Job;
 
                             PrintJobFileInfo currPrintJobInfo =
                                 new PrintJobFileInfo("Job", m_jobRecievedNumber);
