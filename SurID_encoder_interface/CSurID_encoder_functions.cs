@@ -74,7 +74,7 @@ namespace SurID_encoder_interface
             { get_status_array(ref status_info); }
             catch (Exception m2) { m = m2; throw m; }
 
-            int head_position = (int)(status_info[0] + status_info[1] * 256 );
+            int head_position = status_info[0] + status_info[1] * 256;
 
             int sweep_direction;
             if (Math.Abs(head_position - Xscale_toLoad_stopAt) > Math.Abs(head_position - Xscale_fromLoad_stopAt))
@@ -107,8 +107,8 @@ namespace SurID_encoder_interface
             {get_status_array(ref status_info);}
             catch (Exception m2) { m = m2; throw m; }
 
-            end_of_card_head_position = (int)(status_info[4] + status_info[5] * 256);
-            begin_card_head_position = (int)(status_info[6] + status_info[7] * 256);
+            end_of_card_head_position = status_info[4] + status_info[5] * 256;
+            begin_card_head_position = status_info[6] + status_info[7] * 256;
 
             try
             { simple_test(SurID_command.RETURN_MISC_PARAMETERS, 0); }
@@ -156,7 +156,7 @@ namespace SurID_encoder_interface
             { get_status_array(ref status_info); }
             catch (Exception m) { throw m; }
 
-            return (int)(status_info[4] + (status_info[5] *256));
+            return status_info[4] + (status_info[5] *256);
    }
 
     public void card_origin_and_head_positions(ref int Xscale_beamAt_cardEdge, ref int Yscale_beamAt_cardBottom, ref int Xscale_pitch_nm, ref int Yscale_pitch_nm)
@@ -176,11 +176,11 @@ namespace SurID_encoder_interface
             catch (DriveException f) { e = f; throw new Exception("Drive error: " + e.Message); }
             catch (Exception m2) { m = m2; throw new Exception("System Error: " + m.Message); }
 
-            Yscale_beamAt_cardBottom = (int)(status_info[0] + status_info[1] * 256);
+            Yscale_beamAt_cardBottom = status_info[0] + status_info[1] * 256;
             Yscale_beamAt_cardBottom = -Yscale_beamAt_cardBottom;
-            Xscale_beamAt_cardEdge = (int)(status_info[2] + status_info[3] * 256);
-            Xscale_pitch_nm = (int)10 * (status_info[4] + status_info[5] * 256);
-            Yscale_pitch_nm = (int)10 * (status_info[6] + status_info[7] * 256);
+            Xscale_beamAt_cardEdge = status_info[2] + status_info[3] * 256;
+            Xscale_pitch_nm = 10 * (status_info[4] + status_info[5] * 256);
+            Yscale_pitch_nm = 10 * (status_info[6] + status_info[7] * 256);
         }
 
         public void move_head_to_scale_crossing(int head_scale_crossing_cnt)
@@ -259,25 +259,25 @@ namespace SurID_encoder_interface
                  byte[] status_info = new byte[8];
                  get_status_array(ref status_info);
 
-                 m_tracking_DAC_gain = (int)(status_info[0] + status_info[1] * 256);
-                 m_tracking_DAC_offset = (int)(status_info[2] + status_info[3] * 256);
-                 m_Xscale_toLoad_1stEdge_focAquire = (int)(status_info[4] + status_info[5] * 256);
-                 m_Xscale_fromLoad_1stEdge_focAquire = (int)(status_info[6] + status_info[7] * 256);
+                 m_tracking_DAC_gain = status_info[0] + status_info[1] * 256;
+                 m_tracking_DAC_offset = status_info[2] + status_info[3] * 256;
+                 m_Xscale_toLoad_1stEdge_focAquire = status_info[4] + status_info[5] * 256;
+                 m_Xscale_fromLoad_1stEdge_focAquire = status_info[6] + status_info[7] * 256;
 
                  simple_test(SurID_command.GET_SHUTTLE_CARD_REFERENCES, 0);
 
                  get_status_array(ref status_info);
 
-                 m_Yscale_beam_atCardBottom = - 1 *(int)(status_info[0] + status_info[1] * 256);
-                 m_Xscale_beam_atCardLeftEdge = (int)(status_info[2] + status_info[3] * 256);
-                 m_Xscale_pitch_nm = 10 * (int)(status_info[4] + status_info[5] * 256);
-                 m_Yscale_pitch_nm = 10 * (int)(status_info[6] + status_info[7] * 256);
+                 m_Yscale_beam_atCardBottom = - 1 *(status_info[0] + status_info[1] * 256);
+                 m_Xscale_beam_atCardLeftEdge = status_info[2] + status_info[3] * 256;
+                 m_Xscale_pitch_nm = 10 * (status_info[4] + status_info[5] * 256);
+                 m_Yscale_pitch_nm = 10 * (status_info[6] + status_info[7] * 256);
 
                  simple_test(SurID_command.GET_XY_POSITION, 0);
 
                  get_status_array(ref status_info);
 
-                 m_Xscale_shuttle_current = (int)(status_info[2] + status_info[3] * 256);
+                 m_Xscale_shuttle_current = status_info[2] + status_info[3] * 256;
              }
 
             catch (Exception m) {   throw new Exception(m.Message); }
@@ -334,7 +334,7 @@ namespace SurID_encoder_interface
             m_buffer[3] = (byte)(mhigh);
              
             try //  Note that it sends the 8-byte format 
-            { m_theDrive.sendLscWriteCommand(test_number, (byte)0, 1, (byte)5, m_buffer); }
+            { m_theDrive.sendLscWriteCommand(test_number, 0, 1, 5, m_buffer); }
             catch (DriveException e)
             { 
                 string status_string = m_theDrive.getFunctionStatus();  // This is the status query for the USB board//
@@ -351,7 +351,7 @@ namespace SurID_encoder_interface
         public void test_using_array (byte test_number, byte [] buffer)
         {
             try //  Note that it sends the 8-byte format 
-            { m_theDrive.sendLscWriteCommand(test_number, (byte)0, 1, (byte)5, buffer); }
+            { m_theDrive.sendLscWriteCommand(test_number, 0, 1, 5, buffer); }
             catch (DriveException e)
             { 
                 string status_string = m_theDrive.getFunctionStatus();  // This is the status query for the USB board//
@@ -394,7 +394,7 @@ namespace SurID_encoder_interface
         {
             byte[] status_array = new byte[10];
 
-            m_buffer[0] = (byte)1;
+            m_buffer[0] = 1;
 
             m_buffer[1] = (byte)(flash_sector % 256);
             m_buffer[2] = (byte)((flash_sector - m_buffer[1]) / 256);
@@ -408,7 +408,7 @@ namespace SurID_encoder_interface
 
                 byte num_of_vals;
                 if (number_of_values > 128)
-                    num_of_vals = (byte)128;
+                    num_of_vals = 128;
                 else
                     num_of_vals = (byte)number_of_values;
 
@@ -427,7 +427,7 @@ namespace SurID_encoder_interface
                 }
 
                 try //  This sends the command string
-                { m_theDrive.sendLscWriteCommand((byte)(SurID_command.WRITE_FLASH_SECTOR), (byte)0, 1, (byte)5, m_buffer); }
+                { m_theDrive.sendLscWriteCommand(SurID_command.WRITE_FLASH_SECTOR, 0, 1, 5, m_buffer); }
                  catch (DriveException e)
                { throw e; }
                 catch (Exception m) { throw m; }
@@ -460,7 +460,7 @@ namespace SurID_encoder_interface
                                
                  number_of_values -= num_of_vals;
 
-                m_buffer[0] = (byte)0;
+                m_buffer[0] = 0;
 
             }
         }
@@ -486,7 +486,7 @@ namespace SurID_encoder_interface
             DriveException e;
 
             try  //  This sends the command string
-            { m_theDrive.sendLscWriteCommand((byte)(SurID_command.ERASE_FPGA_PROGRAM), (byte)0, 1, (byte)5, m_buffer); }
+            { m_theDrive.sendLscWriteCommand(SurID_command.ERASE_FPGA_PROGRAM, 0, 1, 5, m_buffer); }
             catch (DriveException m1) { e = m1; throw e; }
             catch (Exception m2) { m = m2; throw m; }
 
@@ -502,7 +502,7 @@ namespace SurID_encoder_interface
             while (true)
             {
                 if (bytes_remaining > 4096)
-                    xfer_length = (ushort)4096;
+                    xfer_length = 4096;
                 else
                     xfer_length = (ushort)bytes_remaining;
                 
@@ -522,10 +522,10 @@ namespace SurID_encoder_interface
                 for (transfer_number = 0; transfer_number < xfer_length; transfer_number++)
                     m_buffer[transfer_number + 6] = firmware_data[firmware_index++];
 
-                m_buffer[transfer_number + 6] = (byte)0;
+                m_buffer[transfer_number + 6] = 0;
 
                 try //  This sends the command string
-                { m_theDrive.sendLscWriteCommand((byte)(SurID_command.XFER_FPGA_PROGRAM_BYTES), (byte)0, 1, (byte)5, m_buffer); }
+                { m_theDrive.sendLscWriteCommand(SurID_command.XFER_FPGA_PROGRAM_BYTES, 0, 1, 5, m_buffer); }
                 catch (DriveException m1) { e = m1; throw e; }
                 catch (Exception m2) { m = m2; throw m; }
 
