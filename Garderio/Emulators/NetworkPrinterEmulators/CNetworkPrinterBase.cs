@@ -10,7 +10,7 @@ using Garderio.Emulators.PrintServerEmulators;
 
 namespace Garderio.Emulators.NetworkPrinterEmulators
 {
-	internal partial class CNetworkPrinterBase: IGarderioNetworkPrinterEmulatorInternal, IGarderioNetworkPrinterEmulatorPrivate, IGarderioNetworkPrinterEmulatorPublic, IPrintJobListener, IPrinterEmulatorProcessingPublic, IDisposable
+	internal class CNetworkPrinterBase: IGarderioNetworkPrinterEmulatorInternal, IGarderioNetworkPrinterEmulatorPrivate, IGarderioNetworkPrinterEmulatorPublic, IPrintJobListener, IPrinterEmulatorProcessingPublic, IDisposable
 	{
         // Net Printer specific stuff
 
@@ -163,22 +163,22 @@ namespace Garderio.Emulators.NetworkPrinterEmulators
         public static byte[] AssembleJobBuffers(System.Collections.ArrayList buffers)
         {
             // Assemble the buffer array list in to a single byte array
-            uint die;
-            uint dim = 0;
+            uint index;
+            uint byteCount = 0;
             byte[] totalBuffer;
             byte[] receivedBuffer;
-            for (die = 0; die < buffers.Count; die++)
+            for (index = 0; index < buffers.Count; index++)
             {
-                receivedBuffer = (byte[])buffers[(int)die];
-                dim += (uint)receivedBuffer.Length;
+                receivedBuffer = (byte[])buffers[(int)index];
+                byteCount += (uint)receivedBuffer.Length;
             }
-            totalBuffer = new byte[dim];
-            dim = 0;
-            for (die = 0; die < buffers.Count; die++)
+            totalBuffer = new byte[byteCount];
+            byteCount = 0;
+            for (index = 0; index < buffers.Count; index++)
             {
-                receivedBuffer = (byte[])buffers[(int)die];
-                receivedBuffer.CopyTo(totalBuffer, (int)dim);
-                dim += (uint)receivedBuffer.Length;
+                receivedBuffer = (byte[])buffers[(int)index];
+                receivedBuffer.CopyTo(totalBuffer, (int)byteCount);
+                byteCount += (uint)receivedBuffer.Length;
             }
             return totalBuffer;
         }
