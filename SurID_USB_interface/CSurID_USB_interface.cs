@@ -16,7 +16,7 @@ namespace SurID_USB_interface{
             try{
                 iRet = GetNumberOfDrives(ref cmdStatus, ref byNumberOfDrives);
                 if(iRet != 0)
-                    throw new Exception("Error calling LorriliaGetNumberOfDrives");
+                    throw new Exception("Error calling GetNumberOfDrives");
             }
             catch(Exception ex){
                 throw new Exception(ex.Message + ": calling GetNumberOfDrives");
@@ -25,7 +25,7 @@ namespace SurID_USB_interface{
             // do the actual call
             iRet = GetNumberOfDrives(ref cmdStatus, ref byNumberOfDrives);
             if(iRet != 0)
-                throw new Exception("Error calling LorriliaGetNumberOfDrives");
+                throw new Exception("Error calling GetNumberOfDrives");
         }
 
         // static methods so we can use them without creating an object
@@ -38,7 +38,7 @@ namespace SurID_USB_interface{
             try{
                 int iRet = GetNumberOfDrives(ref cmdStatus, ref byNumberOfDrives);
                 if(iRet != 0)
-                    throw new Exception("Error calling LorriliaGetNumberOfDrives");
+                    throw new Exception("Error calling GetNumberOfDrives");
             }
             catch(Exception ex){
                 throw new Exception(ex.Message + ": calling GetNumberOfDrives");
@@ -47,7 +47,7 @@ namespace SurID_USB_interface{
             // do the actual call
             int iRet2 = GetNumberOfDrives(ref cmdStatus, ref byNumberOfDrives);
             if(iRet2 != 0)
-                throw new Exception("Error calling LorriliaGetNumberOfDrives");
+                throw new Exception("Error calling GetNumberOfDrives");
 
             return byNumberOfDrives;
         }
@@ -71,7 +71,7 @@ namespace SurID_USB_interface{
             }
 
             if(iRet != 0){
-                throw new Exception("LorriliaGetDriveInfoAtIndex returns error number " + iRet.ToString("X"));
+                throw new Exception("GetDriveInfoAtIndex returns error number " + iRet.ToString("X"));
             }
 
             if((numericSerial & 1) == 1){
@@ -193,12 +193,9 @@ namespace SurID_USB_interface{
               {
                 for(long i=0; i< br.BaseStream.Length/2-1; ++i)
                 {
-                    ushort temp4 = 0;
-                    temp4 = br.ReadUInt16();
-                    parity += temp4;
+                    parity += br.ReadUInt16();
                 }
-                ushort header_parity = 0;
-                header_parity = br.ReadUInt16();
+                ushort header_parity = br.ReadUInt16();
                 if(parity != header_parity )
                     throw new encoder_exception("Image file has bad parity");
                 br.Close();
@@ -338,7 +335,7 @@ namespace SurID_USB_interface{
                     throw new Exception("Error calling GetDriveInfoAtIndex: " + ex.Message);
                 }
                 if(iRet != 0){
-                    throw new Exception("LorriliaGetDriveInfoAtIndex returns error number " + iRet.ToString("X"));
+                    throw new Exception("GetDriveInfoAtIndex returns error number " + iRet.ToString("X"));
                 }
                 if((numericSerial & 1) == 1){
                     // We have an encoder with a numeric serial number
