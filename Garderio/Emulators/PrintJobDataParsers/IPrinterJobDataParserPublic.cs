@@ -71,7 +71,7 @@ namespace Garderio.Emulators.PrintJobDataParsers {
 
 		void ParseIncomingDataBuffer(byte[] theBuffer);
 		byte[] GetOutgoingDataResponse();
-		void FireLastRequestFromParser(LastRequestFromParserEventArgs evDataBufferFromParserw);
+		void FireLastRequestFromParser(LastRequestFromParserEventArgs lastRequest);
 		void ConvertToBitmaps(IParallelPrinterDocumentPublic printerDocument); 
 		void ConvertToBitmap(CParallelPrinterPage printerPage); 
 	}

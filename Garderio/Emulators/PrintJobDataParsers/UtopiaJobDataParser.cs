@@ -52,7 +52,7 @@ namespace Garderio.Emulators.PrintJobDataParsers
 
             blankLines.LineRepeatCount = lines;
 
-            VirticalDecompression(blankLines, panelHeader);
+            VerticalDecompression(blankLines, panelHeader);
         }
 
         private void AddTOFLines(PanelHeaderSection panelHeader)
@@ -449,7 +449,7 @@ namespace Garderio.Emulators.PrintJobDataParsers
                             {
                                 m_dataStreamState = DATA_STREAM_STATES.DATA_STREAM_SECTION_ID;
 
-                                if ( VirticalDecompression(m_panelLineData, m_panelHeader)  &&  m_linesPerPage > m_lineNumber )
+                                if ( VerticalDecompression(m_panelLineData, m_panelHeader)  &&  m_linesPerPage > m_lineNumber )
                                     AddBlankLines(m_panelHeader, (ushort)(m_linesPerPage - m_lineNumber));
                                 else if ( m_linesPerPage <= m_lineNumber )
                                 {
@@ -484,7 +484,7 @@ namespace Garderio.Emulators.PrintJobDataParsers
                             if (m_bytesThisLine >= m_jobInformationSection.BytesPerLine)
                             {
                                 m_dataStreamState = DATA_STREAM_STATES.DATA_STREAM_SECTION_ID;
-								if ( VirticalDecompression(m_panelLineData, m_panelHeader)  &&  m_linesPerPage > m_lineNumber )
+								if ( VerticalDecompression(m_panelLineData, m_panelHeader)  &&  m_linesPerPage > m_lineNumber )
 										AddBlankLines(m_panelHeader, (ushort)(m_linesPerPage - m_lineNumber));
 								else if ( m_linesPerPage <= m_lineNumber )
 								{
@@ -508,7 +508,7 @@ namespace Garderio.Emulators.PrintJobDataParsers
                         {
                             m_dataStreamState = DATA_STREAM_STATES.DATA_STREAM_SECTION_ID;
 
-							if ( VirticalDecompression(m_panelLineData, m_panelHeader)  &&  m_linesPerPage > m_lineNumber )
+							if ( VerticalDecompression(m_panelLineData, m_panelHeader)  &&  m_linesPerPage > m_lineNumber )
 									AddBlankLines(m_panelHeader, (ushort)(m_linesPerPage - m_lineNumber));
 							else if ( m_linesPerPage <= m_lineNumber )
 							{
@@ -524,7 +524,7 @@ namespace Garderio.Emulators.PrintJobDataParsers
             return cardReady;
         }
 
-        private bool VirticalDecompression(PanelLineData panelLineData, PanelHeaderSection panelHeader)
+        private bool VerticalDecompression(PanelLineData panelLineData, PanelHeaderSection panelHeader)
         {
             bool endOfData = false;
 			
@@ -638,21 +638,21 @@ namespace Garderio.Emulators.PrintJobDataParsers
                 {
                     case SPACKET_PARSE_STATES.SPACKET_PARSE_START_1:
                         {
-                            if ((char)dataByte == 'F')
+                            if (dataByte == 'F')
                             {
                                 m_dataSPacketState = SPACKET_PARSE_STATES.SPACKET_PARSE_START_2;
-                                m_dataSPacketId = (ushort)dataByte;
+                                m_dataSPacketId = dataByte;
                             }
                         }
                         break;
                     case SPACKET_PARSE_STATES.SPACKET_PARSE_START_2:
                         {
-                            if ((char)dataByte == 's' || (char)dataByte == 'g')
+                            if (dataByte == 's' || dataByte == 'g')
                             {
                                 m_dataSPacketState = SPACKET_PARSE_STATES.SPACKET_PARSE_CHANNEL_1;
                                 m_dataSPacketId += (ushort)(dataByte << 8);
                             }
-                            else if ((char)dataByte == 'a')
+                            else if (dataByte == 'a')
                             {
                                 m_dataSPacketState = SPACKET_PARSE_STATES.SPACKET_PARSE_CHANNEL_1;
                                 m_dataSPacketId += (ushort)(dataByte << 8);
@@ -665,7 +665,7 @@ namespace Garderio.Emulators.PrintJobDataParsers
                         break;
                     case SPACKET_PARSE_STATES.SPACKET_PARSE_CHANNEL_1:
                         {
-                            if ((char)dataByte == '\0' || (char)dataByte == '\x0001')
+                            if (dataByte == 0 || dataByte == 1)
                             {
                                 m_dataSPacketState = SPACKET_PARSE_STATES.SPACKET_PARSE_CHANNEL_2;
                                 m_dataSPacketChannel = dataByte;
@@ -678,7 +678,7 @@ namespace Garderio.Emulators.PrintJobDataParsers
                         break;
                     case SPACKET_PARSE_STATES.SPACKET_PARSE_CHANNEL_2:
                         {
-                            if ((char)dataByte == '\0')
+                            if (dataByte == 0)
                             {
                                 m_dataSPacketState = SPACKET_PARSE_STATES.SPACKET_PARSE_PAYLOAD_1;
                             }

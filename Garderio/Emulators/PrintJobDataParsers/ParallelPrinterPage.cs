@@ -65,9 +65,9 @@ namespace Garderio.Emulators.PrintJobDataParsers
 			get
 			{
 				m_wasCanceledAvailableSignal.WaitOne(5000, false);
-				bool tempCanceled = m_wasCanceled;
+				bool wasCanceled = m_wasCanceled;
 				m_wasCanceledAvailableSignal.Set();
-				return tempCanceled;
+				return wasCanceled;
 			}
 
 			set
