@@ -145,7 +145,7 @@ namespace Garderio.Emulators.PrintServerEmulators
 			{
 				m_activeSession.CommandConnection.LpqTransmitedSignal.Reset();
 				m_activeSession.SessionStatus = PrintServerSessionStatusType.closing;
-				bool theResult = m_activeSession.CommandConnection.LpqTransmitedSignal.WaitOne(10000,false);
+				m_activeSession.CommandConnection.LpqTransmitedSignal.WaitOne(10000,false);
 			}
 		}
 		private void UpdateSessionResult()
@@ -161,7 +161,7 @@ namespace Garderio.Emulators.PrintServerEmulators
 				{
 					m_activeSession.SessionStatus = PrintServerSessionStatusType.jobsent;
 				}
-				bool theResult = m_activeSession.CommandConnection.LpqTransmitedSignal.WaitOne(10000,false);
+				m_activeSession.CommandConnection.LpqTransmitedSignal.WaitOne(10000,false);
 			}
 		}
 		private bool  WaitForCommandDisconnect()
